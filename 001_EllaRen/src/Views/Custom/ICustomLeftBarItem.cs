@@ -1,0 +1,10 @@
+namespace EllaRen.Views.Custom
+{
+    public interface ICustomLeftBarItem
+    {
+        /// <summary>
+        /// A plain string, so it can hold an IconFont glyph constant.
+        /// </summary>
+        string Icon { get; }
+    }
+}

@@ -1,0 +1,53 @@
+using EllaRen.Models.Chat.CheckList;
+using EllaRen.ViewModels;
+using SolneTor;
+using MDTWeb.Enums;
+using Xamarin.Forms;
+
+namespace EllaRen.Views.Templates.CheckListTemplates
+{
+    public class CheckListTemplateSelector : DataTemplateSelector
+    {
+        private readonly DataTemplate finalStepTemplate;
+        private readonly DataTemplate multipleOptionsTemplate;
+        private readonly DataTemplate openAnswerTemplate;
+        private readonly DataTemplate numericAnswerTemplate;
+
+        /// <summary>
+        /// Templates are built once and reused, so each answer type keeps one template instance
+        /// across calls.
+        /// </summary>
+        public CheckListTemplateSelector()
+        {
+            finalStepTemplate = new DataTemplate(typeof(FinalStepTemplate));
+            numericAnswerTemplate = new DataTemplate(typeof(NumericAnswerTemplate));
+            multipleOptionsTemplate = new DataTemplate(typeof(MultipleChoiceTemplate));
+            openAnswerTemplate = new DataTemplate(typeof(OpenAnswerTemplate));
+        }
+
+        protected override DataTemplate OnSelectTemplate(object item, BindableObject container)
+        {
+            if (!(item is CheckListItemModel messageItem) || container == null)
+            {
+                return null;
+            }
+
+            // A null Message is logged as "Final!"; the selection below does not depend on it.
+            new Logger().Debug($"CheckListTemplateSelector OnSelectTemplate {messageItem.Message ?? "Final!"}");
+            switch (messageItem.ItemType)
+            {
+                // Single and multiple choice questions share one template.
+                case MessageItemType.MultipleChoiceSingle:
+                case MessageItemType.MultipleChoiceMulti:
+                    return multipleOptionsTemplate;
+                case MessageItemType.NumericAnswer:
+                    return numericAnswerTemplate;
+                case MessageItemType.OpenAnswer:
+                    return openAnswerTemplate;
+                // Any other item type, not only the closing step, gets the final screen.
+                default:
+                    return finalStepTemplate;
+            }
+        }
+    }
+}
