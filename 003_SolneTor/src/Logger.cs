@@ -14,13 +14,12 @@ namespace SolneTor
         public string Tag { get; set; } = nameof(SolneTor) + "." + nameof(Logger);
 
         /// <summary>
-        /// Starts with room for 250 lines, which is a capacity and not a limit. Nothing in this
-        /// class adds to the list.
+        /// Starts with room for 250 lines, which is a capacity and not a limit.
         /// </summary>
         public List<string> LogLines { get; } = new List<string>(250);
 
         /// <summary>
-        /// Lock object for LogLines. AppendDebugLine does not use it yet.
+        /// Lock object for LogLines.
         /// </summary>
         private readonly object syncRoot = new object();
 
@@ -95,10 +94,14 @@ namespace SolneTor
         }
 
         /// <summary>
-        /// The level is one of DBG, INF, WRN or ERR. The body is empty, so LogLines never changes.
+        /// The level is one of DBG, INF, WRN or ERR.
         /// </summary>
         private void AppendDebugLine(string level, string tag, string message)
         {
+            lock (syncRoot)
+            {
+                LogLines.Add($"{DateTime.Now:HH:mm:ss.fff} {level} {tag}: {message}");
+            }
         }
     }
 }

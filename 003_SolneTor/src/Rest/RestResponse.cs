@@ -18,7 +18,7 @@ namespace SolneTor.Rest
 
         public IEnumerable<KeyValuePair<string, IEnumerable<string>>> Headers { get; private set; }
 
-        public RestResponse(T content, int statusCode, IEnumerable<KeyValuePair<string, IEnumerable<string>>> headers)
+        public RestResponse(T content, int statusCode, IEnumerable<KeyValuePair<string, IEnumerable<string>>> headers = null)
         {
             this.Content = content;
             this.StatusCode = statusCode;

@@ -1,4 +1,3 @@
-using SolneTor.Logger.Interfaces;
 using SolneTor.Rest;
 using SolneTor.Rest.OAuth;
 using System;
@@ -9,7 +8,6 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using SolneTor.Models;
-using SolneTor.OAuth.Interfaces;
 using MDTWeb.Models;
 using MDTWeb.Service.Requests;
 
