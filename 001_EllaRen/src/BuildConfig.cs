@@ -3,11 +3,13 @@ namespace EllaRen
     public static class BuildConfig
     {
         /// <summary>
-        /// Every call returns the same fixed address; nothing here switches it per environment.
+        /// The MDTWEB_BASE_URL environment setting when it is set (e.g. "http://127.0.0.1:5080"),
+        /// else the fixed backend address.
         /// </summary>
         public static string GetBaseUrl()
         {
-            return "https://backend.example";
+            var baseUrl = System.Environment.GetEnvironmentVariable("MDTWEB_BASE_URL");
+            return string.IsNullOrEmpty(baseUrl) ? "https://backend.example" : baseUrl.TrimEnd('/');
         }
 
         public static readonly string ApiVersion = "13";

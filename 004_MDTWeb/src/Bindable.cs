@@ -28,7 +28,7 @@ namespace MDTWeb {
         protected bool SetPropertyAndNotifyChangedProperties<T>(ref T property
             , T value
             , [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null
-            , string[] additionalPropertiesToNotify = null) {
+            , params string[] additionalPropertiesToNotify) {
             bool changed = this.SetPropertyAndNotifyChanged(ref property
                     , value
                     , propertyName);

@@ -242,9 +242,9 @@ namespace EllaRen.Mocking
                 return new RestResponse<IEnumerable<ChatMessage>>(401, null, "device_not_found");
             }
 
-            // Clearing driver responses on every fetch makes simple reply messages show as
+            // Clearing driver responses on every fetch makes driver messages show as
             // unanswered again.
-            foreach (var chatMessage in TestData.TestChatMessages.Where(it => it.ChatMessageType == ChatMessageType.SimpleReply))
+            foreach (var chatMessage in TestData.TestChatMessages.Where(it => it.ChatMessageType == ChatMessageType.DriverMessage))
             {
                 chatMessage.DriverResponses = new List<DriverResponse>();
             }
@@ -283,7 +283,7 @@ namespace EllaRen.Mocking
             // number makes Convert.ToInt32 throw.
             var messageId = Convert.ToInt32(requestMessage.RequestUri.ToString().Split('/').LastOrDefault(), CultureInfo.InvariantCulture);
             var checkList = TestUser.Chat.Where(it => it.ChatMessageType ==
-                ChatMessageType.SubmittedCheckList).FirstOrDefault(it => it.Id == messageId);
+                ChatMessageType.DriverCheckList).FirstOrDefault(it => it.Id == messageId);
             if (checkList != null)
             {
                 checkList.Submitted = true;
@@ -304,7 +304,7 @@ namespace EllaRen.Mocking
             await Task.Delay(1500);
             var messageId = Convert.ToInt32(requestMessage.RequestUri.ToString().Split('/').LastOrDefault(), CultureInfo.InvariantCulture);
             var reply = TestUser.Chat.Where(it => it.ChatMessageType ==
-                ChatMessageType.SimpleReply).FirstOrDefault(it => it.Id == messageId);
+                ChatMessageType.DriverMessage).FirstOrDefault(it => it.Id == messageId);
             if (reply != null)
             {
                 // Replaces any earlier responses with one placeholder response so the message

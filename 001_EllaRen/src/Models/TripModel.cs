@@ -37,13 +37,13 @@ namespace EllaRen.Models
         }
 
         /// <summary>
-        /// Scheduled trips are wrapped as PendingTripModel with App.ServerSyncDiff; every other
+        /// Pending trips are wrapped as PendingTripModel with App.ServerSyncDiff; every other
         /// status, and a null trip, goes to the base constructor, where a null trip throws
         /// ArgumentNullException.
         /// </summary>
         public static TripModel WrapTrip(Trip trip)
         {
-            if (trip != null && trip.TripStatus == TripStatus.Scheduled)
+            if (trip != null && trip.TripStatus == TripStatus.Pending)
             {
                 return new PendingTripModel(trip, App.ServerSyncDiff);
             }
@@ -140,9 +140,9 @@ namespace EllaRen.Models
         }
 
         /// <summary>
-        /// Scheduled trips sort before all others; within the same group, trips without a pickup
-        /// time come first, then trips by ascending pickup time. A scheduled trip at 10:00
-        /// therefore precedes an unscheduled one at 08:00.
+        /// Pending trips sort before all others; within the same group, trips without a pickup
+        /// time come first, then trips by ascending pickup time. A pending trip at 10:00
+        /// therefore precedes a non-pending one at 08:00.
         /// </summary>
         public int CompareTo(TripModel other)
         {
@@ -152,11 +152,11 @@ namespace EllaRen.Models
                 return 1;
             }
 
-            if (this.TripStatus != TripStatus.Scheduled && other.TripStatus == TripStatus.Scheduled)
+            if (this.TripStatus != TripStatus.Pending && other.TripStatus == TripStatus.Pending)
             {
                 return 1;
             }
-            else if (this.TripStatus == TripStatus.Scheduled && other.TripStatus != TripStatus.Scheduled)
+            else if (this.TripStatus == TripStatus.Pending && other.TripStatus != TripStatus.Pending)
             {
                 return -1;
             }

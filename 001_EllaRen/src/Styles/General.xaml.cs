@@ -2,6 +2,9 @@ using System;
 using System.Reflection;
 using Xamarin.Forms.Xaml;
 
+// Styles/General.xaml, which the themes merge, is this class: its dictionary is built in code.
+[assembly: XamlResourceId("EllaRen.Styles.General.xaml", "Styles/General.xaml", typeof(EllaRen.Styles.General))]
+
 namespace EllaRen.Styles {
     [XamlCompilation (XamlCompilationOptions.Compile)]
     [XamlFilePath ("Styles\\General.xaml")]
@@ -111,6 +114,9 @@ namespace EllaRen.Styles {
             );
             app.Add(
               "LightBlue", lightBlue
+            );
+            app.Add(
+              "QuaderioBlue", cabmanBlue
             );
             app.Add(
               "ErrorRed", errorRed

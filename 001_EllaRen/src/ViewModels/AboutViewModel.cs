@@ -6,6 +6,7 @@ using EllaRen.Models;
 using EllaRen.Resources;
 using EllaRen.ViewModels.Base;
 using Xamarin.Forms;
+using MenuItem = EllaRen.Models.MenuItem;
 
 namespace EllaRen.ViewModels
 {

@@ -4,6 +4,7 @@ using EllaRen.Resources;
 using EllaRen.Services.Keyboard;
 using MDTWeb.Handlers;
 using MDTWeb.Models.Chat;
+using ChatMessageModel = EllaRen.Models.Chat.ChatMessageModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;

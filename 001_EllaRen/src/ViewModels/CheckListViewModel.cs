@@ -72,14 +72,14 @@ namespace EllaRen.ViewModels
                 CheckListItemModel itemModel = null;
                 switch (it.MessageItemType)
                 {
-                    case MDTWeb.Enums.MessageItemType.ListChoice:
+                    case MDTWeb.Enums.MessageItemType.SingleChoice:
                     case MDTWeb.Enums.MessageItemType.MultipleChoice:
                         itemModel = new MultipleChoiceModel(it);
                         break;
-                    case MDTWeb.Enums.MessageItemType.NumericValue:
+                    case MDTWeb.Enums.MessageItemType.NumericInput:
                         itemModel = new NumericCheckListItemModel(it);
                         break;
-                    case MDTWeb.Enums.MessageItemType.UserInputValue:
+                    case MDTWeb.Enums.MessageItemType.FreeInput:
                         itemModel = new InputCheckListItemModel(it);
                         break;
                     default:

@@ -13,7 +13,6 @@ using EllaRen.ViewModels.Base;
 using EllaRen.Models;
 using EllaRen.Resources;
 using EllaRen;
-using static EllaRen.Services.ApiService;
 
 namespace EllaRen.ViewModels
 {

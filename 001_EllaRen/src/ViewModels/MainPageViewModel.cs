@@ -8,7 +8,6 @@ using MDTWeb.Models;
 using MDTWeb.Handlers;
 using EllaRen;
 using EllaRen.Services;
-using static EllaRen.Services.ApiService;
 
 namespace EllaRen.ViewModels
 {

@@ -10,8 +10,6 @@ using MDTWeb.Models;
 using Xamarin.Forms;
 using EllaRen;
 using EllaRen.Services;
-using static EllaRen.Services.ApiService;
-using static EllaRen.Services.Api.Hat.ApiClient;
 
 namespace EllaRen.ViewModels
 {

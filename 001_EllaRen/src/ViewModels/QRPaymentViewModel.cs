@@ -8,8 +8,6 @@ using Xamarin.Forms;
 using QRCoder;
 using EllaRen;
 using EllaRen.Resources;
-using EllaRen.Services.Api.Ttos.Endpoints;
-using static EllaRen.Services.ApiService;
 
 namespace EllaRen.ViewModels
 {

@@ -11,8 +11,6 @@ using MDTWeb.Models;
 using Xamarin.Forms;
 using EllaRen;
 using EllaRen.Services;
-using EllaRen.Services.Api.Ttos.Endpoints;
-using static EllaRen.Services.ApiService;
 
 namespace EllaRen.ViewModels
 {

@@ -1,5 +1,4 @@
 using EllaRen.Common;
-using EllaRen.Contexts;
 using System;
 using System.Threading.Tasks;
 using System.Linq;
@@ -15,7 +14,6 @@ using SolneTor.Rest;
 using MDTWeb.Enums;
 using MDTWeb.Handlers;
 using MDTWeb.Models;
-using SolneTor.Services;
 using EllaRen.Services.Notifications;
 using System.Collections.Specialized;
 
@@ -271,12 +269,12 @@ namespace EllaRen.ViewModels
         }
 
         /// <summary>
-        /// Runs synchronously despite the name. Null items and items with an Unknown status are
-        /// ignored.
+        /// Runs synchronously despite the name. Null items and items with a status that TripStatus
+        /// does not name are ignored.
         /// </summary>
         public void TripDetailsAsync(TripModel item)
         {
-            if (item == null || item.TripStatus == TripStatus.Unknown)
+            if (item == null || !Enum.IsDefined(typeof(TripStatus), item.TripStatus))
             {
                 return;
             }
@@ -358,7 +356,7 @@ namespace EllaRen.ViewModels
             {
                 switch (e.ChangeEventType)
                 {
-                    case TripChangedEventArgs.TripChangeEventType.Create:
+                    case TripChangedEventArgs.TripChangeEventType.Add:
                         Logger.Debug($"{e.ChangeEventType} {tripModel}");
                         AddTrip(tripModel);
                         break;

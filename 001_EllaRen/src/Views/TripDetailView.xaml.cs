@@ -25,7 +25,9 @@ namespace EllaRen.Views
         /// <summary>
         /// Icon shown in the left bar slot.
         /// </summary>
-        string ICustomLeftBarItem.Icon => "arrow_back.png";
+        string ICustomLeftBarItem.Icon => leftBarItem;
+
+        private readonly string leftBarItem;
 
         private readonly ILogger logger = ViewModelLocator.Resolve<ILogger>();
         private readonly string cancelText;
@@ -36,6 +38,10 @@ namespace EllaRen.Views
         public TripDetailView()
         {
             InitializeComponent();
+            // The buttons are created by InitializeComponent, so bindings can only be set after
+            // it; before that the button fields are null.
+            SetButtonBindings();
+            AddSectionItems();
 
             cancelText = AppResources.Cancel;
 
@@ -43,7 +49,35 @@ namespace EllaRen.Views
             firebaseAnalytics = platformDependencyContainer.GetFirebaseAnalytics();
             toastService = platformDependencyContainer.GetToastService();
             crashlytics = platformDependencyContainer.GetCrashlytics();
+
+            // Dispatch right 2 without user interaction clears the binding context, so the bound
+            // views show no trip data.
+            if (App.UserAccount != null && InputTransparent)
+            {
+                if (App.UserAccount.AccessRight.DispatchID == 2)
+                {
+                    this.BindingContext = null;
+                }
+            }
+
+            // Dispatch right 2 with user interaction gets a back button; every other case,
+            // including no current user, gets the car menu button.
+            if(App.UserAccount != null && App.UserAccount.AccessRight.DispatchID == 2 && !InputTransparent)
+            {
+                this.leftBarItem = "arrow_back.png";
+            }
+            else
+            {
+                this.leftBarItem = MainPageViewModel.DefaultMenuIcon;
+            }
         }
+
+        #region ICustomizableTabbedPage
+        public event EventHandler UpdateCoreImage;
+        #endregion
+        #region -- ICustomLeftBarItem implementation --
+        public event EventHandler LeftBarButtonClicked;
+        #endregion
 
         private async void CallCustomerAsync(TripDetailViewModel viewModel)
         {
@@ -176,5 +210,99 @@ namespace EllaRen.Views
 
             base.OnDisappearing();
         }
+
+        #region Bindings
+
+        /// <summary>
+        /// Binds the action buttons to the commands of the <see cref="TripDetailViewModel"/>.
+        /// </summary>
+        private void SetButtonBindings()
+        {
+            NavigateToButton.SetBinding(Button.CommandProperty, nameof(TripDetailViewModel.NavigateCommand));
+            // This path is a plain string resolved against the BindingContext at runtime, so
+            // renaming TripModel or its properties breaks the parameter without a compile error,
+            // unlike the nameof command paths.
+            NavigateToButton.SetBinding(Button.CommandParameterProperty, "TripModel.NavigableAddresses");
+
+            NoShowButton.SetBinding(Button.CommandProperty, nameof(TripDetailViewModel.ReportNoShowCommand));
+            // The no-show command receives the current trip status as its parameter.
+            NoShowButton.SetBinding(Button.CommandParameterProperty, "TripModel.TripStatus");
+
+            CallCustomerButton.SetBinding(Button.CommandProperty, nameof(TripDetailViewModel.CallCustomerCommand));
+            CallCustomerButton.SetBinding(Button.CommandParameterProperty, "TripModel.PhoneNumbers");
+        }
+
+        #endregion
+
+        #region -- Custom Life Cycle methods --
+        private void AddSectionItems()
+        {
+            // The template is a delegate, so a new stack is built for each item.
+            BindableLayout.SetItemTemplate(this.generalInfo, new DataTemplate(this.LoadDataTemplate));
+        }
+        #endregion
+
+        #region -- Data templates --
+        private object LoadDataTemplate()
+        {
+            var phoneNumberAndDescriptionStack = new StackLayout
+            {
+                AutomationId = "phoneNumberAndDescriptionStack",
+                Orientation = StackOrientation.Horizontal
+            };
+            phoneNumberAndDescriptionStack.Resources.Add("LabelFormat", "({0})");
+
+            var phoneNumberLabel = new Label
+            {
+                AutomationId = "PhoneNumberLabel",
+                Style = (Style)FindStaticResource("TripValueLabel")
+            };
+            phoneNumberLabel.SetBinding(Label.TextProperty, new Binding("Number"));
+            phoneNumberAndDescriptionStack.Children.Add(phoneNumberLabel);
+
+            var phoneNumberDescription = new Label
+            {
+                AutomationId = "PhoneNumberDescription"
+            };
+            phoneNumberDescription.SetDynamicResource(Label.FontFamilyProperty, "SourceSansPro-Italic");
+            phoneNumberDescription.SetDynamicResource(Label.FontSizeProperty, "TextSizeBody");
+            // The description label is hidden when the converter reports an empty description, so
+            // no bare "()" is shown.
+            phoneNumberDescription.SetBinding(VisualElement.IsVisibleProperty,
+                new Binding("Description", converter: (IValueConverter)FindStaticResource("EmptyStringToBoolConverter")));
+            // Setting Style after the per-property resources does not override them: values set
+            // locally or by dynamic resource take precedence over style setters, so the italic
+            // font and body size survive.
+            phoneNumberDescription.Style = (Style)FindStaticResource("TripValueLabel");
+            // The format string comes from the stack's own resources, so "(...)" wraps the
+            // description; "Home" shows as "(Home)".
+            phoneNumberDescription.SetBinding(Label.TextProperty,
+                new Binding("Description", stringFormat: (string)phoneNumberAndDescriptionStack.Resources["LabelFormat"]));
+            phoneNumberDescription.VerticalTextAlignment = TextAlignment.Center;
+            phoneNumberAndDescriptionStack.Children.Add(phoneNumberDescription);
+
+            return phoneNumberAndDescriptionStack;
+        }
+
+        /// <summary>
+        /// Looks up the page's resources first, then the application's. Returns null when neither
+        /// has the key, so the casts at the call sites yield a null Style or converter rather than
+        /// throwing.
+        /// </summary>
+        private object FindStaticResource(string key)
+        {
+            if (this.Resources != null && this.Resources.TryGetValue(key, out var value))
+            {
+                return value;
+            }
+
+            if (Application.Current != null && Application.Current.Resources != null && Application.Current.Resources.TryGetValue(key, out value))
+            {
+                return value;
+            }
+
+            return null;
+        }
+        #endregion
     }
 }

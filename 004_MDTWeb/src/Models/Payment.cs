@@ -14,5 +14,9 @@ namespace MDTWeb.Models
         public decimal Amount { get; set; }
         public string PaymentUrl { get; set; }
         public bool? Canceled { get; set; }
+        public int? PaymentEntryId { get; set; }
+        public int? PaymentAttemptId { get; set; }
+        public string OrderStatus { get; set; }
+        public string State { get; set; }
     }
 }

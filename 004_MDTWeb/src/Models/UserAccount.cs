@@ -18,6 +18,11 @@ namespace MDTWeb.Models
         public string Email { get; set; }
 
         /// <summary>
+        /// An account sent without access rights has DispatchID 0, so it has no dispatch right.
+        /// </summary>
+        public AccessRight AccessRight { get; set; } = new AccessRight();
+
+        /// <summary>
         /// The space is only added after a non-empty first name: "Ann" and "Lee" give "Ann Lee", a
         /// null first name gives "Lee", and a null last name leaves "Ann ".
         /// </summary>

@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using EllaRen.Contexts;
 using EllaRen.Resources;
 using EllaRen.Services.AppSettings;
 using MDTWeb.Handlers;

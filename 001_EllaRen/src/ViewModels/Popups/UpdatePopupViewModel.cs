@@ -8,7 +8,6 @@ using Rg.Plugins.Popup.Extensions;
 using EllaRen.Services.AppVersion;
 using EllaRen.Services.Settings;
 using MDTWeb;
-using SolneTor.Services;
 
 namespace EllaRen.ViewModels.Popups
 {

@@ -36,16 +36,16 @@ namespace EllaRen.Views.Templates.ChatTemplates
             // no layout.
             switch (chatMessageModel.ChatMessage.ChatMessageType)
             {
-                case ChatMessageType.Received:
+                case ChatMessageType.ReceivedChatMessage:
                     selectedTemplate = receivedChatMessageTemplate;
                     break;
-                case ChatMessageType.Sent:
+                case ChatMessageType.SentChatMessage:
                     selectedTemplate = sentChatMessageTemplate;
                     break;
-                case ChatMessageType.Driver:
+                case ChatMessageType.DriverMessage:
                     selectedTemplate = driverMessageTemplate;
                     break;
-                case ChatMessageType.CheckList:
+                case ChatMessageType.DriverCheckList:
                     selectedTemplate = driverCheckListTemplate;
                     break;
             }

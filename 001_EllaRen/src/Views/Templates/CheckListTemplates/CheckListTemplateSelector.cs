@@ -37,12 +37,12 @@ namespace EllaRen.Views.Templates.CheckListTemplates
             switch (messageItem.ItemType)
             {
                 // Single and multiple choice questions share one template.
-                case MessageItemType.MultipleChoiceSingle:
-                case MessageItemType.MultipleChoiceMulti:
+                case MessageItemType.SingleChoice:
+                case MessageItemType.MultipleChoice:
                     return multipleOptionsTemplate;
-                case MessageItemType.NumericAnswer:
+                case MessageItemType.NumericInput:
                     return numericAnswerTemplate;
-                case MessageItemType.OpenAnswer:
+                case MessageItemType.FreeInput:
                     return openAnswerTemplate;
                 // Any other item type, not only the closing step, gets the final screen.
                 default:

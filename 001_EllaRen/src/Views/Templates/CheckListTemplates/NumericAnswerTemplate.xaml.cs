@@ -1,7 +1,6 @@
 using EllaRen.Services.Keyboard;
 using EllaRen.Services.PlatformDependency;
 using EllaRen.ViewModels;
-using MDTWeb.DAL;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;

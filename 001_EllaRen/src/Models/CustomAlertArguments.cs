@@ -1,0 +1,24 @@
+namespace EllaRen.Models
+{
+    /// <summary>
+    /// What an alert shows: a null Cancel gives an alert with only the Accept button.
+    /// </summary>
+    public class CustomAlertArguments
+    {
+        public CustomAlertArguments(string title, string message, string accept, string cancel = null)
+        {
+            Title = title;
+            Message = message;
+            Accept = accept;
+            Cancel = cancel;
+        }
+
+        public string Title { get; }
+
+        public string Message { get; }
+
+        public string Accept { get; }
+
+        public string Cancel { get; }
+    }
+}

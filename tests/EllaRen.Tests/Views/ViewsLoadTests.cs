@@ -1,0 +1,49 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using FormsHost;
+using Xamarin.Forms;
+using Xunit;
+
+namespace EllaRen.Tests.Views
+{
+    [Collection("FormsHost")]
+    public class ViewsLoadTests
+    {
+        /// <summary>
+        /// App, then every page, template, partial, popup and custom view under EllaRen.Views that
+        /// has a parameterless constructor, and every resource dictionary, each created on the
+        /// host's main thread.
+        /// </summary>
+        [Fact]
+        public void AppAndEveryViewLoad()
+        {
+            var host = new Host(TextWriter.Null);
+            host.Start();
+
+            var failures = host.MainThread.Invoke(() =>
+            {
+                var failed = new List<string>();
+                void Create(string name, Func<object> create)
+                {
+                    try { create(); }
+                    catch (Exception ex) { failed.Add($"{name}: {ex.InnerException ?? ex}"); }
+                }
+
+                Create(nameof(App), () => new App());
+                var viewTypes = typeof(App).Assembly.GetTypes().Where(type =>
+                    (type.Namespace != null && type.Namespace.StartsWith("EllaRen.Views") && typeof(BindableObject).IsAssignableFrom(type)
+                        || typeof(ResourceDictionary).IsAssignableFrom(type)) &&
+                    !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null);
+                foreach (var type in viewTypes)
+                {
+                    Create(type.FullName, () => Activator.CreateInstance(type));
+                }
+                return failed;
+            });
+
+            Assert.Empty(failures);
+        }
+    }
+}
