@@ -24,8 +24,9 @@ host.MainThread.Invoke(() =>
 {
     if (mocked)
     {
-        App.MDTClient = new MockedMDTWebClient(App.MDTBaseUri, App.MDTTokenUri);
+        // The chat handler first: App's storage listens to the one registered when App is first used.
         ViewModelLocator.UpdateDependency<IChatMessageHandler>(MockedChatMessageHandler.Instance);
+        App.MDTClient = new MockedMDTWebClient(App.MDTBaseUri, App.MDTTokenUri);
     }
     // The token Firebase Messaging gives the phone.
     App.UpdateDeviceToken($"fcm-{Environment.MachineName.ToLowerInvariant()}");

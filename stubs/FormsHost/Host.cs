@@ -285,7 +285,8 @@ namespace FormsHost
         /// </summary>
         public void WaitForIdle(TimeSpan? timeout = null)
         {
-            var quiet = TimeSpan.FromMilliseconds(200);
+            // Longer than the app's own short delays (a button's 400 ms ripple before its work).
+            var quiet = TimeSpan.FromMilliseconds(600);
             var deadline = DateTime.UtcNow + (timeout ?? TimeSpan.FromSeconds(15));
             while (DateTime.UtcNow < deadline)
             {

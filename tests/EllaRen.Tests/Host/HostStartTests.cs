@@ -1,4 +1,4 @@
-using System.IO;
+using EllaRen.Tests.Jobs;
 using EllaRen.Tests.Storage;
 using EllaRen.Views;
 using Xunit;
@@ -15,15 +15,10 @@ namespace EllaRen.Tests.Hosting
         [Fact]
         public void StartWithoutStoredTokenShowsLogin()
         {
-            DataFolder.UseNew();
-            var host = new FormsHost.Host(TextWriter.Null);
-            host.Start();
+            AppSession.Start();
 
-            host.MainThread.Invoke(() => new App().SendStart());
-            host.WaitForIdle();
-
-            Assert.IsType<LoginView>(host.VisiblePage);
-            var screen = host.RunAndCapture("show");
+            Assert.IsType<LoginView>(AppSession.Host.VisiblePage);
+            var screen = AppSession.Run("show");
             Assert.Contains("userNameEntry", screen);
             Assert.Contains("passwordEntry", screen);
             Assert.Contains("button loginButton", screen);

@@ -2,13 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using EllaRen.Tests.Storage;
 using FormsHost;
 using Xamarin.Forms;
 using Xunit;
 
 namespace EllaRen.Tests.Views
 {
-    [Collection("FormsHost")]
+    [Collection(DataFolder.Name)]
     public class ViewsLoadTests
     {
         /// <summary>
@@ -19,6 +20,7 @@ namespace EllaRen.Tests.Views
         [Fact]
         public void AppAndEveryViewLoad()
         {
+            DataFolder.UseNew();
             var host = new Host(TextWriter.Null);
             host.Start();
 
