@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
+using EllaRen.Tests.Jobs;
 using EllaRen.Tests.Storage;
-using FormsHost;
 using Xamarin.Forms;
 using Xunit;
 
@@ -21,10 +20,7 @@ namespace EllaRen.Tests.Views
         public void AppAndEveryViewLoad()
         {
             DataFolder.UseNew();
-            var host = new Host(TextWriter.Null);
-            host.Start();
-
-            var failures = host.MainThread.Invoke(() =>
+            var failures = AppSession.Host.MainThread.Invoke(() =>
             {
                 var failed = new List<string>();
                 void Create(string name, Func<object> create)
