@@ -54,6 +54,35 @@ namespace FormsHost
             Connectivity.SetNetworkAccess(online ? NetworkAccess.Internet : NetworkAccess.None);
 
         partial void IsPopupPage(Page page, ref bool popup) => popup = page is Rg.Plugins.Popup.Pages.PopupPage;
+
+        partial void DescribeKeyboard(ref string line)
+        {
+            var mode = Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity?.Window.Attributes.SoftInputMode ?? 0;
+            if (mode != 0) line = $"keyboard: {(mode == Android.Views.SoftInput.AdjustResize ? "resize" : "pan")}";
+        }
+
+        /// <summary>
+        /// The Android head's CustomCollectionView renderer: once scrolled to an item it reports the
+        /// last row on screen, that item, counting group headers as rows.
+        /// </summary>
+        static partial void RenderAppView(VisualElement element)
+        {
+            if (!(element is EllaRen.Views.Custom.CustomCollectionView list)) return;
+            list.ScrollToRequested += (sender, e) =>
+            {
+                int row = -1;
+                foreach (var entry in list.ItemsSource?.Cast<object>() ?? Enumerable.Empty<object>())
+                {
+                    var items = list.IsGrouped ? ((System.Collections.IEnumerable)entry).Cast<object>() : new[] { entry };
+                    if (list.IsGrouped) row++;
+                    foreach (var item in items)
+                    {
+                        row++;
+                        if (Equals(item, e.Item)) { list.ScrollWithGroups(row); return; }
+                    }
+                }
+            };
+        }
     }
 
     /// <summary>The phone's language: the culture the process runs in.</summary>

@@ -100,6 +100,9 @@ namespace FormsHost
         /// <summary>The phone's network state (AppServices.cs).</summary>
         partial void SetConnectivity(bool online);
 
+        /// <summary>The window's soft-input mode, once the app has set one (AppServices.cs).</summary>
+        partial void DescribeKeyboard(ref string line);
+
         #region Finding views
 
         /// <summary>An element on screen; Row >= 0 when it is in row Row of the list ItemsView.</summary>
@@ -116,10 +119,11 @@ namespace FormsHost
 
         public Element Find(string automationId) => FindNode(automationId)?.Element;
 
-        /// <summary>By AutomationId, else a button showing that text (popups' buttons have no id).</summary>
+        /// <summary>By AutomationId, else a button showing that text (popups' buttons have no id), else its accessibility name.</summary>
         Node FindNode(string automationId) =>
             VisibleNodes().FirstOrDefault(n => n.Element.AutomationId == automationId) ??
-            VisibleNodes().FirstOrDefault(n => n.Element is Button button && string.Equals(button.Text, automationId, StringComparison.OrdinalIgnoreCase));
+            VisibleNodes().FirstOrDefault(n => n.Element is Button button && string.Equals(button.Text, automationId, StringComparison.OrdinalIgnoreCase)) ??
+            VisibleNodes().FirstOrDefault(n => AutomationProperties.GetName(n.Element) == automationId);
 
         static IEnumerable<Node> Visit(Element element, View itemsView, int row, bool includeRows)
         {
@@ -354,12 +358,15 @@ namespace FormsHost
                     {
                         foreach (var (index, content) in Rows((View)node.Element))
                         {
-                            var texts = content == null ? "" : string.Join(" | ", Visit(content, null, -1, false).Select(n => RowText(n.Element)).Where(t => !string.IsNullOrWhiteSpace(t)));
+                            var texts = content == null ? "" : string.Join(" | ", Visit(content, null, -1, true).Select(n => RowText(n.Element)).Where(t => !string.IsNullOrWhiteSpace(t)));
                             text.AppendLine(index < 0 ? $"    -- {texts}" : $"    [{index}] {texts}");
                         }
                     }
                 }
             }
+            string keyboard = null;
+            DescribeKeyboard(ref keyboard);
+            if (keyboard != null) text.AppendLine(keyboard);
             var dialog = OpenDialog;
             if (dialog != null) text.AppendLine("open " + DescribeDialog(dialog));
             return text.ToString();
@@ -413,6 +420,7 @@ namespace FormsHost
                 case Label label: return LabelText(label);
                 case InputView input: return InputText(input);
                 case Button button: return $"[{button.Text}]";
+                case ImageButton imageButton when AutomationProperties.GetName(imageButton) != null: return AutomationProperties.GetName(imageButton);
                 case TextCell cell: return string.IsNullOrEmpty(cell.Detail) ? cell.Text : cell.Text + " | " + cell.Detail;
                 default: return null;
             }

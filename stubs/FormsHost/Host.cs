@@ -191,12 +191,21 @@ namespace FormsHost
         static void EnablePlatform(Element element)
         {
             if (element is VisualElement visualElement && !visualElement.IsPlatformEnabled)
-                visualElement.IsPlatformEnabled = true;
+                Render(visualElement);
             foreach (var descendant in element.Descendants())
             {
-                if (descendant is VisualElement ve && !ve.IsPlatformEnabled) ve.IsPlatformEnabled = true;
+                if (descendant is VisualElement ve && !ve.IsPlatformEnabled) Render(ve);
             }
         }
+
+        static void Render(VisualElement element)
+        {
+            element.IsPlatformEnabled = true;
+            RenderAppView(element);
+        }
+
+        /// <summary>The app's own renderers (AppServices.cs).</summary>
+        static partial void RenderAppView(VisualElement element);
 
         #endregion
 

@@ -64,7 +64,7 @@ namespace MDTWebServer
                 {
                     t.PickUpTime = t.PickUpTime.HasValue ? Move(t.PickUpTime.Value) : null;
                     t.LastUpdated = now;
-                    t.LastSendTime = t.TripStatus == TripStatus.Pending ? now : Move(t.LastSendTime);
+                    t.LastSendTime = t.TripStatus == TripStatus.Pending && t.LastSendTime == default ? now : Move(t.LastSendTime);
                 }
                 foreach (var m in d.Chat)
                 {

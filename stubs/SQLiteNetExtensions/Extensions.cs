@@ -16,12 +16,15 @@ namespace SQLiteNetExtensions.Extensions
     public static class WriteOperations
     {
         /// <summary>
-        /// Inserts or replaces the element. With recursive, its CascadeInsert children are written
-        /// too, each pointing at it; children no longer in its lists lose their foreign key.
+        /// Inserts or replaces the element; one whose AutoIncrement key is unset is inserted, taking
+        /// a new key. With recursive, its CascadeInsert children are written too, each pointing at
+        /// it; children no longer in its lists lose their foreign key.
         /// </summary>
         public static void InsertOrReplaceWithChildren(this SQLiteConnection conn, object element, bool recursive = false)
         {
-            conn.InsertOrReplace(element);
+            var key = conn.GetMapping(element.GetType()).PK;
+            if (key != null && key.IsAutoInc && Equals(key.GetValue(element), Activator.CreateInstance(key.ColumnType))) conn.Insert(element);
+            else conn.InsertOrReplace(element);
             if (!recursive) return;
 
             foreach (var relationship in Relationship.Of(element.GetType(), CascadeOperation.CascadeInsert))

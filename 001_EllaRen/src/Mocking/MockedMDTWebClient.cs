@@ -125,7 +125,7 @@ namespace EllaRen.Mocking
                 {
                     task = MockSendChatResponseAsync(requestMessage);
                 }
-                if (mdtWebRequestMessage.UrlContains(new[] { "checklist", "respond" }))
+                if (mdtWebRequestMessage.UrlContains(new[] { "chat", "respondchecklist" }))
                 {
                     task = MockSendCheckListResponseAsync(requestMessage);
                 }

@@ -1,11 +1,11 @@
 namespace EllaRen.Models
 {
     /// <summary>
-    /// What an alert shows: a null Cancel gives an alert with only the Accept button.
+    /// What an alert shows: a null Accept gives an alert with only the Cancel button.
     /// </summary>
     public class CustomAlertArguments
     {
-        public CustomAlertArguments(string title, string message, string accept, string cancel = null)
+        public CustomAlertArguments(string title, string message, string cancel, string accept = null)
         {
             Title = title;
             Message = message;

@@ -44,6 +44,10 @@ namespace EllaRen.Tests.Jobs
             if (newFolder) DataFolder.UseNew();
             var app = Host.MainThread.Invoke(() =>
             {
+                // A new launch, as a new process on the phone: first launch read again from the
+                // data folder, no account loaded yet.
+                typeof(Xamarin.Essentials.VersionTracking).GetField("isFirstLaunchEver", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+                App.UserAccount = null;
                 App.UpdateDeviceToken(DeviceToken);
                 var started = open == null ? new App() : new App(open);
                 started.SendStart();

@@ -95,6 +95,13 @@ namespace EllaRen.Tests.Library
         }
 
         [Fact]
+        public async Task Current_trips_are_the_started_ones()
+        {
+            await Seed((1, TripStatus.Accepted), (2, TripStatus.Started));
+            Assert.Equal(new[] { 2 }, handler.GetCurrentTrips().Select(t => t.OrderNumber));
+        }
+
+        [Fact]
         public async Task Fetch_replaces_the_list_and_reports_removed_and_kept_trips()
         {
             await Seed((1, TripStatus.Pending), (2, TripStatus.Pending));

@@ -8,7 +8,10 @@ namespace MDTWeb.Models.Chat
     /// </summary>
     public class DriverCheckListAnswerValue
     {
-        [PrimaryKey]
+        /// <summary>
+        /// AutoIncrement lets SQLite assign Id to the app's own answers, which have none yet.
+        /// </summary>
+        [PrimaryKey, AutoIncrement]
         public int Id { get; set; }
         [ForeignKey(typeof(DriverCheckListItem))]
         public int DriverCheckListItemId { get; set; }
