@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using EllaRen.Resources;
 using Xamarin.Forms;
 
 namespace EllaRen.Converters
@@ -14,11 +15,11 @@ namespace EllaRen.Converters
             }
             if (date.Date == DateTime.Today)
             {
-                return "Today";
+                return AppResources.Today;
             }
             if (date.Date == DateTime.Today.AddDays(-1))
             {
-                return "Yesterday";
+                return AppResources.Yesterday;
             }
             return date.ToString("D", culture);
         }

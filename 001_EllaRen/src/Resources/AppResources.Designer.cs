@@ -835,5 +835,58 @@ namespace EllaRen.Resources {
             }
         }
         
+        /// <summary>
+        ///   Looks up a localized string similar to Reason for the no-show.
+        /// </summary>
+        public static string NoShowReasonTitle {
+            get {
+                return ResourceManager.GetString("NoShowReasonTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Customer not at the pickup address.
+        /// </summary>
+        public static string NoShowReasonNotPresent {
+            get {
+                return ResourceManager.GetString("NoShowReasonNotPresent", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Customer refused the trip.
+        /// </summary>
+        public static string NoShowReasonRefused {
+            get {
+                return ResourceManager.GetString("NoShowReasonRefused", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Other reason.
+        /// </summary>
+        public static string NoShowReasonOther {
+            get {
+                return ResourceManager.GetString("NoShowReasonOther", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Today.
+        /// </summary>
+        public static string Today {
+            get {
+                return ResourceManager.GetString("Today", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Yesterday.
+        /// </summary>
+        public static string Yesterday {
+            get {
+                return ResourceManager.GetString("Yesterday", resourceCulture);
+            }
+        }
     }
 }

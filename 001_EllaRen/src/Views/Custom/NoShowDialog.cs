@@ -16,9 +16,9 @@ namespace EllaRen.Views.Custom
         /// </summary>
         public static readonly IReadOnlyDictionary<int, string> ReportNoShowReasons = new Dictionary<int, string>
         {
-            { 1, "Customer not at the pickup address" },
-            { 2, "Customer refused the trip" },
-            { 3, "Other reason" }
+            { 1, AppResources.NoShowReasonNotPresent },
+            { 2, AppResources.NoShowReasonRefused },
+            { 3, AppResources.NoShowReasonOther }
         };
 
         private readonly Page page;
@@ -37,7 +37,7 @@ namespace EllaRen.Views.Custom
 
         public async Task Show()
         {
-            var picked = await page.DisplayActionSheet("Reason for the no-show", AppResources.Cancel, null, ReportNoShowReasons.Values.ToArray());
+            var picked = await page.DisplayActionSheet(AppResources.NoShowReasonTitle, AppResources.Cancel, null, ReportNoShowReasons.Values.ToArray());
             var reason = ReportNoShowReasons.FirstOrDefault(it => it.Value == picked);
             UserCancelled = reason.Value == null;
             PickedReasonId = reason.Key;
