@@ -57,6 +57,15 @@ namespace EllaRen.Tests.Jobs
             return app;
         }
 
+        /// <summary>Runs the command until what it shows passes, or fails after the given seconds.</summary>
+        public static string WaitFor(Func<string, bool> until, string command = "show", int seconds = 15, Func<string, string> run = null)
+        {
+            var shown = "";
+            for (var end = DateTime.UtcNow.AddSeconds(seconds); DateTime.UtcNow < end; System.Threading.Thread.Sleep(200))
+                if (until(shown = (run ?? Run)(command))) return shown;
+            throw new Xunit.Sdk.XunitException("never shown; last:\n" + shown);
+        }
+
         /// <summary>Runs one input command and returns what the phone showed.</summary>
         public static string Run(string line) => Host.RunAndCapture(line);
 

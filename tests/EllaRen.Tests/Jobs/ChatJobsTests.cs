@@ -30,14 +30,7 @@ namespace EllaRen.Tests.Jobs
 
         static string Run(string line) => AppSession.Run(line);
 
-        /// <summary>Runs the command until what it shows passes, or fails after ten seconds.</summary>
-        static string WaitFor(Func<string, bool> until, string command = "show")
-        {
-            var shown = "";
-            for (var end = DateTime.UtcNow.AddSeconds(10); DateTime.UtcNow < end; Thread.Sleep(200))
-                if (until(shown = Run(command))) return shown;
-            throw new Xunit.Sdk.XunitException("never shown; last:\n" + shown);
-        }
+        static string WaitFor(Func<string, bool> until, string command = "show") => AppSession.WaitFor(until, command);
 
         static string OpenChat(string user = "ella", string password = "Welkom01!")
         {

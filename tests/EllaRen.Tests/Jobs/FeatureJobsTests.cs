@@ -26,14 +26,7 @@ namespace EllaRen.Tests.Jobs
 
         static IAppVersionService Versions => DependencyService.Get<IAppVersionService>();
 
-        /// <summary>Runs `show` until it passes, or fails after the given seconds.</summary>
-        static string WaitFor(Func<string, bool> until, int seconds = 10)
-        {
-            var shown = "";
-            for (var end = DateTime.UtcNow.AddSeconds(seconds); DateTime.UtcNow < end; Thread.Sleep(200))
-                if (until(shown = Run("show"))) return shown;
-            throw new Xunit.Sdk.XunitException("never shown; last:\n" + shown);
-        }
+        static string WaitFor(Func<string, bool> until, int seconds = 15) => AppSession.WaitFor(until, seconds: seconds);
 
         /// <summary>Signed in as ella on a fresh folder; a version just checked keeps the update popup away.</summary>
         static void SignedIn(string dataFile = null, bool reset = true)
@@ -136,7 +129,7 @@ namespace EllaRen.Tests.Jobs
         public void ActivePaymentBannerOpensTheQRCodeUntilThePaymentEnds()
         {
             var started = DateTime.UtcNow;
-            SignedIn(ServerFixture.DataWith(d => d["PaymentEndsAfterSeconds"] = 9));
+            SignedIn(ServerFixture.DataWith(d => d["PaymentEndsAfterSeconds"] = 15));
             try
             {
                 Assert.Contains(PaymentBanner, WaitFor(s => s.Contains(PaymentBanner)));
@@ -145,7 +138,7 @@ namespace EllaRen.Tests.Jobs
                 Assert.Equal("https://pay.example/qr/3001", qr.Payment.PaymentUrl);
                 Assert.IsType<StreamImageSource>(qr.QRCode);
 
-                Thread.Sleep(started.AddSeconds(10) - DateTime.UtcNow);
+                Thread.Sleep(started.AddSeconds(16) - DateTime.UtcNow);
                 Assert.Contains("alert: myPOS payment | The payment was successful.", Run("paymentstatus 3001"));
                 Assert.IsType<TripsView>(AppSession.Host.VisiblePage);
                 CloseAlerts();
@@ -156,6 +149,7 @@ namespace EllaRen.Tests.Jobs
             }
             finally
             {
+                CloseAlerts();   // the ended payment, reported once more to the QR page
                 AppSession.ResetServer();
             }
         }

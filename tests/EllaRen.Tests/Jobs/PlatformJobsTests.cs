@@ -23,14 +23,7 @@ namespace EllaRen.Tests.Jobs
     {
         static string Run(string line) => AppSession.Run(line);
 
-        /// <summary>Runs the command until what it shows passes, or fails after fifteen seconds.</summary>
-        static string WaitFor(Func<string, string> run, Func<string, bool> until, string command = "show")
-        {
-            var shown = "";
-            for (var end = DateTime.UtcNow.AddSeconds(15); DateTime.UtcNow < end; Thread.Sleep(200))
-                if (until(shown = run(command))) return shown;
-            throw new Xunit.Sdk.XunitException("never shown; last:\n" + shown);
-        }
+        static string WaitFor(Func<string, string> run, Func<string, bool> until) => AppSession.WaitFor(until, run: run);
 
         /// <summary>A data notification as the Android head hands it to the handlers (example/Program.cs).</summary>
         static void Push(Func<Task> toHandlers)
