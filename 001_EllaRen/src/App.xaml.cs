@@ -132,10 +132,13 @@ namespace EllaRen
 			// App.xaml are read in that culture.
 			InitLocalizedResources();
 			InitializeComponent();
+            // The handler is static like the payment handler, so a new App replaces the earlier
+            // subscription instead of adding one.
+            paymentHandler.PaymentChanged -= PaymentHandler_PaymentChanged;
             paymentHandler.PaymentChanged += PaymentHandler_PaymentChanged;
 		}
 
-        private void PaymentHandler_PaymentChanged(object sender, MDTWeb.Handlers.PaymentChangedEventArgs args)
+        private static void PaymentHandler_PaymentChanged(object sender, MDTWeb.Handlers.PaymentChangedEventArgs args)
         {
             Logger.Info($"PaymentChanged paymentId {args.Payment?.Id}, paymentEntryId {args.Payment?.PaymentEntryId}, paymentAttemptId {args.Payment?.PaymentAttemptId}, status {args.Payment?.OrderStatus}, state {args.Payment?.State}");
 

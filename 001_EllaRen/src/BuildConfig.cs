@@ -17,6 +17,6 @@ namespace EllaRen
         public static readonly int SplashDelay = 750;
         public static readonly int CountDownLength = 120;
 
-        public static readonly long TicksPerMilliSecond = 10000000000;
+        public static readonly long TicksPerMilliSecond = 10000;
     }
 }

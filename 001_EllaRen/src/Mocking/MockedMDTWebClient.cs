@@ -244,11 +244,11 @@ namespace EllaRen.Mocking
 
             // Clearing driver responses on every fetch makes driver messages show as
             // unanswered again.
-            foreach (var chatMessage in TestData.TestChatMessages.Where(it => it.ChatMessageType == ChatMessageType.DriverMessage))
+            foreach (var chatMessage in (TestUser?.Chat ?? TestData.TestChatMessages).Where(it => it.ChatMessageType == ChatMessageType.DriverMessage))
             {
                 chatMessage.DriverResponses = new List<DriverResponse>();
             }
-            return new RestResponse<IEnumerable<ChatMessage>>(TestData.TestChatMessages, 200);
+            return new RestResponse<IEnumerable<ChatMessage>>(TestUser?.Chat ?? TestData.TestChatMessages, 200);
         }
 
         /// <summary>

@@ -211,9 +211,9 @@ namespace EllaRen.ViewModels
 
                 if (!hasError)
                 {
-                    // Marks every locally unread message as read, not only the ids sent, once the
-                    // server accepts the batch.
-                    var readIds = (await App.JalmetecRemoteStorage.GetChatAsync()).Where(it => !it.ReadTime.HasValue);
+                    // Marks the sent ids that are still unread locally as read, once the server
+                    // accepts the batch.
+                    var readIds = (await App.JalmetecRemoteStorage.GetChatAsync()).Where(it => !it.ReadTime.HasValue && messageIds.Contains(it.Id));
 
                     App.JalmetecRemoteStorage.UpdateChatMessagesRead(readIds);
                 }
@@ -298,7 +298,7 @@ namespace EllaRen.ViewModels
                 return false;
             }).Select(it => it.ChatMessage.Id);
 
-            readConfirmationIdsQueue.AddRange(ids);
+            lock (readConfirmationIdsQueue) readConfirmationIdsQueue.AddRange(ids);
         }
 
         /// <summary>
@@ -337,8 +337,12 @@ namespace EllaRen.ViewModels
         private async void ReadConfirmationQueueSendTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             readConfirmationQueueSendTimer?.Stop();
-            var ids = readConfirmationIdsQueue.Distinct().ToArray();
-            readConfirmationIdsQueue.Clear();
+            int[] ids;
+            lock (readConfirmationIdsQueue)
+            {
+                ids = readConfirmationIdsQueue.Distinct().ToArray();
+                readConfirmationIdsQueue.Clear();
+            }
 
             await ConfirmReadMessages(ids);
         }

@@ -120,12 +120,13 @@ namespace EllaRen.ViewModels
 
         public async Task Send()
         {
-            // IsLoading guards against a second send while one is running.
+            // IsLoading guards against a second send while one is running, set before the ripple
+            // delay so a second tap within it is turned away too.
             if (IsLoading) return;
 
-            await Task.Delay(ButtonRippleEffectDelay);
-
             IsLoading = true;
+
+            await Task.Delay(ButtonRippleEffectDelay);
 
             SolneTor.Rest.RestResponse<SolneTor.Rest.Empty> result = null;
             var answerValues = CheckListItemModels.SelectMany(it => it.ToDriverCheckListAnswerValues());

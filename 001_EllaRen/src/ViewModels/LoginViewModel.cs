@@ -69,12 +69,12 @@ namespace EllaRen.ViewModels
 			_dialogService = dialogService;
 			_settingsService = settingsService;
 
-			// Loads the last user name in the background; if the user has already typed a name
-			// before this finishes, it is overwritten.
+			// Loads the last user name in the background; a name the user has already typed
+			// before this finishes is kept.
 			Task.Run(async () =>
 			{
 				var lastUsedUserName = await settingsService.GetLastUsedUserNameAsync();
-				Username = lastUsedUserName;
+				if (string.IsNullOrEmpty(Username)) Username = lastUsedUserName;
 			});
 
 			LoginCommand = new Command(async () => await LoginAsync());

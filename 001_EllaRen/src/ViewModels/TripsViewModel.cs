@@ -40,6 +40,7 @@ namespace EllaRen.ViewModels
         private bool busyRefusingTrips;
 
         private bool isCurrentViewModel = false;
+        private int timerRuns;
 
         public TripsViewModel(IDeviceService deviceService, ITripHandler tripHandler, IShiftHandler shiftHandler)
         {
@@ -154,9 +155,9 @@ namespace EllaRen.ViewModels
             if (refusedTrips.Any())
             {
                 // The refusal is not awaited, and it is marked as timer-initiated so a failure
-                // shows no error toast. A trip that stays pending can be sent again on the next
-                // tick.
-                Task.Run(() => HandleTripsAsync(false, refusedTrips, true));
+                // shows no error toast. A trip that stays pending can be sent again on a later
+                // tick, once no request is running.
+                if (!IsLoading) Task.Run(() => HandleTripsAsync(false, refusedTrips, true));
             }
 
             if (ShiftModel != null && ShiftModel.HasBreak)
@@ -177,7 +178,8 @@ namespace EllaRen.ViewModels
             try
             {
                 // IsRefreshing has a private setter and raises no change notification itself, so
-                // ShowNoTripsAvailable is notified by hand further down.
+                // ShowNoTripsAvailable is notified by hand once it is false again, and after the
+                // list changes.
                 IsRefreshing = true;
 
                 response = await tripHandler.GetActiveTrips(App.MDTClient);
@@ -190,6 +192,7 @@ namespace EllaRen.ViewModels
             finally
             {
                 IsRefreshing = false;
+                NotifyPropertyChanged(nameof(ShowNoTripsAvailable));
             }
 
             if (response.HasError)
@@ -450,8 +453,9 @@ namespace EllaRen.ViewModels
             TripList.CollectionChanged += TripModels_OnCollectionChanged;
 
             // The timer keeps itself alive through TimerTick's return value, which becomes false
-            // after OnViewDisappearing.
-            deviceService?.StartTimer(TimeSpan.FromSeconds(1), TimerTick);
+            // after OnViewDisappearing, or once a later appearing has started its own timer.
+            var timerRun = ++timerRuns;
+            deviceService?.StartTimer(TimeSpan.FromSeconds(1), () => timerRun == timerRuns && TimerTick());
 
             notificationService?.ClearNotifications("fetch", TripHandler.PendingUri);
 

@@ -9,7 +9,7 @@ namespace EllaRen.Droid.Dependencies
     {
         public void HideKeyboard()
         {
-            var context = CrossCurrentActivity.Current.Activity.ApplicationContext;
+            var context = CrossCurrentActivity.Current?.Activity?.ApplicationContext;
             if (context == null) return;
             var inputMethodManager = Android.Views.InputMethods.InputMethodManager.FromContext(context);
             // NotAlways leaves open a keyboard the user forced open explicitly.

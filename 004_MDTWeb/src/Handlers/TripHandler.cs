@@ -188,7 +188,7 @@ namespace MDTWeb.Handlers
 
         /// <summary>
         /// Removes matching trips from the local list and raises change events after each removal,
-        /// compared with the list as it was before the first one. Order numbers with no match are
+        /// compared with the list as it was before that one. Order numbers with no match are
         /// skipped.
         /// </summary>
         public void RemoveTrips(int[] orderNumbers)
@@ -196,8 +196,8 @@ namespace MDTWeb.Handlers
             if (orderNumbers == null)
                 return;
 
-            // Snapshot taken once, so with two removals the second round of events again compares
-            // against the full original list.
+            // The snapshot is taken again after each removal, so each round of events tells only
+            // of that removal.
             var oldTrips = trips != null ? new List<Trip>(trips) : null;
             foreach (var orderNumber in orderNumbers)
             {
@@ -209,6 +209,7 @@ namespace MDTWeb.Handlers
                     {
                         OnTripsChanged(trips, oldTrips);
                     }
+                    oldTrips = new List<Trip>(trips);
                 }
             }
         }

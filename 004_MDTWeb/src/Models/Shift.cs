@@ -14,12 +14,11 @@ namespace MDTWeb.Models
 
         /// <summary>
         /// Codes that name no ShiftStatus member fall back to Default instead of throwing.
-        /// Enum.TryParse accepts any integer string, so an undefined number still parses to an
-        /// unnamed enum value.
+        /// Enum.TryParse accepts any integer string, so the parsed value must also be defined.
         /// </summary>
         public static ShiftStatus CodeToStatus(int code)
         {
-            if (Enum.TryParse(code.ToString(), out ShiftStatus status))
+            if (Enum.TryParse(code.ToString(), out ShiftStatus status) && Enum.IsDefined(typeof(ShiftStatus), status))
             {
                 return status;
             }

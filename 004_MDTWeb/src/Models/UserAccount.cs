@@ -61,7 +61,7 @@ namespace MDTWeb.Models
         public override int GetHashCode()
         {
             var hashCode = -115684325;
-            hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(Id.ToString(CultureInfo.InvariantCulture));
+            hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(UnitName);
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(FullName);
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(Email);
             return hashCode;

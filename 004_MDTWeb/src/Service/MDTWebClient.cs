@@ -68,8 +68,10 @@ namespace MDTWeb.Service
 
         public async Task<RestResponse<string>> UnregisterDevice(string oldDeviceToken)
         {
-            // The given old token is not sent; the request carries the current DeviceToken header.
-            return await PostAsync<string>(new MDTWebRequestMessage { RequestUri = new Uri($"{HttpClient.BaseAddress}device/unregister") });
+            // The old token goes in the DeviceToken header, in place of the current one.
+            var request = new MDTWebRequestMessage { RequestUri = new Uri($"{HttpClient.BaseAddress}device/unregister") };
+            request.Headers.Add(DeviceTokenKey, oldDeviceToken);
+            return await PostAsync<string>(request);
         }
 
         public override async Task<RestResponse<T>> GetAsync<T>(HttpRequestMessage request)
@@ -107,7 +109,7 @@ namespace MDTWeb.Service
         /// </summary>
         private void AddDefaultHeaders(HttpRequestMessage request)
         {
-            request.Headers.Add(DeviceTokenKey, DeviceToken);
+            if (!request.Headers.Contains(DeviceTokenKey)) request.Headers.Add(DeviceTokenKey, DeviceToken);
             request.Headers.Add(LanguageKey, CultureInfo.CurrentUICulture.Name);
             request.Headers.Add(UserAgentKey, UserAgent.ToString());
             request.Headers.Add(ApiVersionKey, ApiVersion);

@@ -141,9 +141,16 @@ namespace EllaRen.Tests.Jobs
             Run("tap checkListNextButton");
             Run("enter freeInputEditor Alles goed");
             Run("tap checkListNextButton");
-            Run("tap checkListSendButton");
+            // A double tap: the second lands within the first's ripple delay and is turned away.
+            AppSession.Host.MainThread.Invoke(() =>
+            {
+                var send = ((CheckListViewModel)AppSession.Host.VisiblePage.BindingContext).SendCommand;
+                send.Execute(null);
+                send.Execute(null);
+            });
 
             Assert.Contains("[4] Checklist | Voertuigcontrole | ", WaitFor(s => s.Contains("Checklist sent")));
+            Assert.DoesNotContain("could not be sent", Run("show"));
             Assert.True((await Stored(5)).Submitted);
             var sent = (await Backend()).Single(m => m.Id == 5);
             Assert.True(sent.Submitted);
@@ -191,6 +198,24 @@ namespace EllaRen.Tests.Jobs
         {
             public ReadWalk() : base(ChatMessageHandler.Instance, ViewModelLocator.Resolve<Services.Device.IDeviceService>()) { }
             public IEnumerable<int> Walk(int lastVisibleRow) => GetItemsToAddToQueue(lastVisibleRow).Select(m => m.ChatMessage.Id);
+            public Task Confirm(params int[] ids) => ConfirmReadMessages(ids);
+        }
+
+        [Fact]
+        public async Task AConfirmedBatchMarksOnlyItsOwnMessagesRead()
+        {
+            AppSession.ResetServer();
+            AppSession.Start();
+            await ViewModelLocator.Resolve<EllaRen.SQLite.IJalmetecRemoteDbConnection>().ClearChatMessages(0);
+            AppSession.SignIn();
+            WaitFor(s => s.Contains("[1] Messages | 2"));
+
+            await AppSession.Host.MainThread.Invoke(() => new ReadWalk()).Confirm(4);
+            AppSession.Host.WaitForIdle();
+
+            Assert.NotNull((await Stored(4)).ReadTime);
+            Assert.Null((await Stored(5)).ReadTime);
+            Assert.Null((await Backend()).Single(m => m.Id == 5).ReadTime);
         }
 
         static ChatMessageModel Message(int id, DateTime sent) =>
@@ -213,6 +238,11 @@ namespace EllaRen.Tests.Jobs
             Assert.Equal(new[] { 1, 2, 3 }, walk.Walk(4));
             Assert.Equal(new[] { 1, 2, 3, 4, 5 }, walk.Walk(6));
             Assert.Equal(new[] { 1, 2, 3, 4, 5 }, walk.Walk(40));
+
+            // A driver message fetched again, both times without responses, is no change.
+            ChatMessageModel Asked() => new DriverMessageModel(new ChatMessage { Id = 6, MessageType = (int)ChatMessageType.DriverMessage, LastSendTime = day, LastUpdated = day });
+            Assert.True(walk.ChatMessageGroups.InsertMessages(new List<ChatMessageModel> { Asked() }));
+            Assert.False(walk.ChatMessageGroups.InsertMessages(new List<ChatMessageModel> { Asked() }));
         }
 
         static DriverCheckListItem Item(MessageItemType type, params (int Id, string Text, bool IsDefault)[] options) => new DriverCheckListItem
@@ -223,6 +253,22 @@ namespace EllaRen.Tests.Jobs
 
         static IEnumerable<(int?, string)> Answers(CheckListItemModel model) =>
             model.ToDriverCheckListAnswerValues().Select(v => { Assert.Equal(model.Id, v.DriverCheckListItemId); return (v.DriverCheckListAnswerOptionId, v.AnswerValue); });
+
+        [Fact]
+        public void AToggleButtonTurnedOnBeforeItIsPlacedShowsOn()
+        {
+            var state = AppSession.Host.MainThread.Invoke(() =>
+            {
+                var button = new ImageToggleButton { IsToggled = true };
+                var states = new VisualStateGroup { Name = "ToggleStates" };
+                states.States.Add(new VisualState { Name = "ToggledOff" });
+                states.States.Add(new VisualState { Name = "ToggledOn" });
+                VisualStateManager.GetVisualStateGroups(button).Add(states);
+                _ = new ContentView { Content = button };
+                return states.CurrentState.Name;
+            });
+            Assert.Equal("ToggledOn", state);
+        }
 
         [Fact]
         public void EachItemTypeNeedsItsValueAndGivesItsAnswers()

@@ -101,6 +101,12 @@ namespace EllaRen.Tests.Jobs
 
             Assert.Contains("keyboard: resize", Run("select DrawerMenuItemsListView 1") + Run("show"));
             Assert.Contains("keyboard: pan", Run("select DrawerMenuItemsListView 0") + Run("show"));
+
+            // With the app in the background no activity is current: hiding the keyboard does nothing.
+            var activity = Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity;
+            Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity = null;
+            try { Xamarin.Forms.DependencyService.Get<EllaRen.Services.Keyboard.IKeyboardService>().HideKeyboard(); }
+            finally { Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity = activity; }
         }
 
         [Fact]

@@ -1,11 +1,16 @@
 using System;
+using System.Net;
+using System.Net.Http;
 using System.Text.RegularExpressions;
+using System.Threading;
+using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using SolneTor;
 using SolneTor.Models;
 using SolneTor.Parsing.Json;
 using SolneTor.Rest;
+using SolneTor.Rest.OAuth;
 using Xunit;
 
 namespace EllaRen.Tests.Library
@@ -78,6 +83,28 @@ namespace EllaRen.Tests.Library
             Assert.NotEqual(a, b);
             Assert.Equal("AccessToken ***, RefreshToken ***", a.ToString());
             Assert.Equal("AccessToken , RefreshToken ", new AccessTokenModel().ToString());
+        }
+
+        /// <summary>Answers every request with 200 and keeps its Authorization header.</summary>
+        class AuthorizationSeen : HttpClientHandler
+        {
+            public string Seen;
+            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+            {
+                Seen = request.Headers.Authorization?.ToString();
+                return Task.FromResult(new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent("{}") });
+            }
+        }
+
+        [Fact]
+        public async Task A_client_built_from_a_token_sends_it_from_the_first_request()
+        {
+            var handler = new AuthorizationSeen();
+            var token = new AccessTokenModel { AccessToken = "a", TokenType = "bearer", RefreshToken = "r", ExpiresIn = 3600 };
+            var client = new OAuthClient(new Uri("http://127.0.0.1:9/api/"), new Uri("http://127.0.0.1:9/token"), token, handler);
+
+            Assert.False((await client.GetAsync<Empty>(new HttpRequestMessage { RequestUri = new Uri("http://127.0.0.1:9/api/x") })).HasError);
+            Assert.Equal("Bearer a", handler.Seen);
         }
 
         [Theory]

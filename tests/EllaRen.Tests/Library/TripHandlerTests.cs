@@ -33,7 +33,7 @@ namespace EllaRen.Tests.Library
         }
 
         [Fact]
-        public async Task Refused_trips_are_removed_with_events_against_the_list_before_the_call()
+        public async Task Refused_trips_are_removed_with_events_for_each_removal()
         {
             await Seed((1, TripStatus.Pending), (2, TripStatus.Pending), (3, TripStatus.Accepted));
             var client = new FakeMDTWebClient(new RestResponse<Empty>(new Empty(), 200));
@@ -48,7 +48,7 @@ namespace EllaRen.Tests.Library
             Assert.Equal(new[]
             {
                 (Change.Delete, 1), (Change.Update, 2), (Change.Update, 3),
-                (Change.Delete, 1), (Change.Delete, 2), (Change.Update, 3),
+                (Change.Delete, 2), (Change.Update, 3),
             }, events);
         }
 

@@ -194,7 +194,13 @@ namespace EllaRen.Tests.Server
             Assert.Equal(70010, (await TripHandler.Instance.GetActiveTrips(client)).NewTrips.Single().OrderNumber);
             Assert.False((await ChatMessageHandler.Instance.GetChatMessages(client, null)).HasError);
 
-            Assert.False((await client.UnregisterDevice(client.DeviceToken)).HasError);
+            // The phone's token changed: the new one is registered, then the old one unregistered.
+            var old = client.DeviceToken;
+            client.DeviceToken = Guid.NewGuid().ToString("N");
+            Assert.False((await client.RegisterDevice()).HasError);
+            Assert.False((await client.UnregisterDevice(old)).HasError);
+            Assert.False((await ChatMessageHandler.Instance.GetChatMessages(client, null)).HasError);
+            client.DeviceToken = old;
             Assert.Equal(ApiErrorCodes.DeviceNotFound, (await ChatMessageHandler.Instance.GetChatMessages(client, null)).ErrorMessage);
         }
     }

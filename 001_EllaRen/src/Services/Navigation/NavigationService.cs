@@ -262,9 +262,8 @@ namespace EllaRen.Services.Navigation
                 }
             };
 
-            // Only Android off the main thread is marshalled; on other platforms the action runs
-            // on the calling thread.
-            if (deviceService.RuntimePlatform == Xamarin.Forms.Device.Android && !MainThread.IsMainThread)
+            // Off the main thread the action is marshalled to it, on every platform.
+            if (!MainThread.IsMainThread)
                 Xamarin.Forms.Device.BeginInvokeOnMainThread(action);
             else
                 action.Invoke();

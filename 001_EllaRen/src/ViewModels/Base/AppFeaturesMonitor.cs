@@ -164,6 +164,9 @@ namespace EllaRen.ViewModels.Base
                 }
                 else
                 {
+                    // A payment that ends within the delay cancels its pending show.
+                    paymentChangeCancellationTokenSource?.Cancel();
+                    paymentChangeCancellationTokenSource = new CancellationTokenSource();
                     DeviceService.BeginInvokeOnMainThread(() =>
                                                           HasActivePayment = hasActivePayment);
                 }
@@ -180,6 +183,8 @@ namespace EllaRen.ViewModels.Base
             // Notification permission is read again each time, since the user may have changed it
             // in system settings.
             IsNotificationEnabled = AppSettingsService.AreNotificationsEnabled();
+            // Every view appearing calls this, so an earlier subscription is replaced, not added to.
+            paymentHandler.PaymentChanged -= PaymentHandler_PaymentChanged;
             paymentHandler.PaymentChanged += PaymentHandler_PaymentChanged;
         }
 

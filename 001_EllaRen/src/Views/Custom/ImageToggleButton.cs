@@ -32,14 +32,13 @@ namespace EllaRen.Views.Custom
         }
 
         /// <summary>
-        /// Whenever the parent is set, the visual state goes to "ToggledOff", whatever the current
-        /// IsToggled value.
+        /// Whenever the parent is set, the visual state follows the current IsToggled value.
         /// </summary>
         protected override void OnParentSet()
         {
             base.OnParentSet();
 
-            VisualStateManager.GoToState(this, "ToggledOff");
+            VisualStateManager.GoToState(this, IsToggled ? "ToggledOn" : "ToggledOff");
         }
 
         public event EventHandler<ToggledEventArgs> Toggled;

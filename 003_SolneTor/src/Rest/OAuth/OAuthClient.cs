@@ -34,7 +34,7 @@ namespace SolneTor.Rest.OAuth
             : base(baseAddress, handler)
         {
             this.TokenAddress = tokenAddress;
-            this.TokenInfo = tokenInfo;
+            OnTokenChanged(tokenInfo);
         }
 
         /// <summary>
@@ -105,18 +105,19 @@ namespace SolneTor.Rest.OAuth
         /// Token replies are parsed with snake_case names, so a field like access_token maps to
         /// AccessToken.
         /// </summary>
-        private Task<RestResponse<AccessTokenModel>> NewAccessTokenRequest(Uri tokenUri, System.Net.Http.HttpContent data)
+        private async Task<RestResponse<AccessTokenModel>> NewAccessTokenRequest(Uri tokenUri, System.Net.Http.HttpContent data)
         {
             // we need to use anther instance of RestClient here, because otherwise we are stuck in a endless loop of
-            // making new access token request
-            var restClient = new RestClient(tokenUri) {
+            // making new access token request; it is disposed once the reply is read
+            using (var restClient = new RestClient(tokenUri) {
                 ResponseParser = new DefaultJsonParser(new JsonSerializerSettings { ContractResolver = new DefaultContractResolver { NamingStrategy = new SnakeCaseNamingStrategy() } })
-            };
-
-            return restClient.PostAsync<AccessTokenModel>(new System.Net.Http.HttpRequestMessage {
-                Content = data,
-                RequestUri = tokenUri
-            });
+            })
+            {
+                return await restClient.PostAsync<AccessTokenModel>(new System.Net.Http.HttpRequestMessage {
+                    Content = data,
+                    RequestUri = tokenUri
+                });
+            }
         }
 
         public async Task<RestResponse<AccessTokenModel>> NewAccessTokenRequest(Uri tokenUri, string username, string password)

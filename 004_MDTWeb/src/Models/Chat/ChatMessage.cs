@@ -55,7 +55,7 @@ namespace MDTWeb.Models.Chat
 
         /// <summary>
         /// Only driver messages are compared. Single throws InvalidOperationException unless
-        /// exactly one old driver message has this Id. A null response list on the old copy counts
+        /// exactly one old driver message has this Id. A null response list on one copy only counts
         /// as a change.
         /// </summary>
         public bool HasNewDriverResponses(params ChatMessage[] oldMessages)
@@ -66,7 +66,7 @@ namespace MDTWeb.Models.Chat
             return oldMessages
                        .Where(it => it.ChatMessageType == ChatMessageType.DriverMessage)
                        .Single(it => it.Id == Id)
-                       .DriverResponses?.Count != DriverResponses.Count;
+                       .DriverResponses?.Count != DriverResponses?.Count;
         }
 
         /// <summary>

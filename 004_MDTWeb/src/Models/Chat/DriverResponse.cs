@@ -9,15 +9,14 @@ namespace MDTWeb.Models.Chat
 
         public override bool Equals(object obj)
         {
-            // Equality compares MessageId while the hash uses Id, so equal responses can hash
-            // differently.
+            // Equality compares MessageId, and so does the hash.
             if (this != null && obj is DriverResponse otherResponse) return MessageId == otherResponse.MessageId;
             return false;
         }
 
         public override int GetHashCode()
         {
-            return 212258449 + Id.GetHashCode();
+            return 212258449 + MessageId.GetHashCode();
         }
     }
 }

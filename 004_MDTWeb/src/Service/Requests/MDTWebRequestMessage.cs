@@ -113,7 +113,7 @@ namespace MDTWeb.Service.Requests
         {
             return new MDTWebRequestMessage()
             {
-                RequestUri = lastUpdated != null ? new Uri($"{baseAddress}{ChatController}messages?LastUpdated={lastUpdated.Value.ToString(DateFormat)}") : new Uri($"{baseAddress}{ChatController}messages")
+                RequestUri = lastUpdated != null ? new Uri($"{baseAddress}{ChatController}messages?LastUpdated={lastUpdated.Value.ToString(DateFormat, System.Globalization.CultureInfo.InvariantCulture)}") : new Uri($"{baseAddress}{ChatController}messages")
             };
         }
 
