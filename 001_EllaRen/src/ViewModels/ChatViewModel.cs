@@ -211,9 +211,11 @@ namespace EllaRen.ViewModels
 
                 if (!hasError)
                 {
-                    // Marks the sent ids that are still unread locally as read, once the server
-                    // accepts the batch.
-                    var readIds = (await App.JalmetecRemoteStorage.GetChatAsync()).Where(it => !it.ReadTime.HasValue && messageIds.Contains(it.Id));
+                    // Once the server accepts the batch, marks as read the sent ids and the unread
+                    // messages that are never confirmed (chat messages); driver messages and
+                    // checklists left out of the batch wait for their own confirmation.
+                    var readIds = (await App.JalmetecRemoteStorage.GetChatAsync()).Where(it => !it.ReadTime.HasValue &&
+                        (messageIds.Contains(it.Id) || (it.ChatMessageType != MDTWeb.Enums.ChatMessageType.DriverMessage && it.ChatMessageType != MDTWeb.Enums.ChatMessageType.DriverCheckList)));
 
                     App.JalmetecRemoteStorage.UpdateChatMessagesRead(readIds);
                 }
