@@ -242,13 +242,14 @@ namespace EllaRen.Mocking
                 return new RestResponse<IEnumerable<ChatMessage>>(401, null, "device_not_found");
             }
 
+            var chat = TestUser?.Chat ?? TestData.TestChatMessages;
             // Clearing driver responses on every fetch makes driver messages show as
             // unanswered again.
-            foreach (var chatMessage in (TestUser?.Chat ?? TestData.TestChatMessages).Where(it => it.ChatMessageType == ChatMessageType.DriverMessage))
+            foreach (var chatMessage in chat.Where(it => it.ChatMessageType == ChatMessageType.DriverMessage))
             {
                 chatMessage.DriverResponses = new List<DriverResponse>();
             }
-            return new RestResponse<IEnumerable<ChatMessage>>(TestUser?.Chat ?? TestData.TestChatMessages, 200);
+            return new RestResponse<IEnumerable<ChatMessage>>(chat, 200);
         }
 
         /// <summary>

@@ -9,13 +9,11 @@ using SolneTor;
 using EllaRen.Views;
 using EllaRen.ViewModels;
 using EllaRen.ViewModels.Base;
-using EllaRen.Services.Device;
 
 namespace EllaRen.Services.Navigation
 {
     public class NavigationService : INavigationService
     {
-        private static IDeviceService deviceService { get; } = ViewModelLocator.Resolve<IDeviceService>();
         private readonly ILogger logger = ViewModelLocator.Resolve<ILogger>();
 
         #region Public interface methods
