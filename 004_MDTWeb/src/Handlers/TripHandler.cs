@@ -64,7 +64,7 @@ namespace MDTWeb.Handlers
             var response = await client.GetAsync<List<Trip>>(requestMsg);
             // The copy must be taken before trips is replaced, because it becomes the old list in
             // events and in the result.
-            var updatedTrips = trips != null ? new List<Trip>(trips) : new List<Trip>();
+            var oldTrips = trips != null ? new List<Trip>(trips) : new List<Trip>();
 
             // Success
             if (!response.HasError)
@@ -81,15 +81,15 @@ namespace MDTWeb.Handlers
             }
 
             // Let op: nooit met foreach door lijst heen lopen en gelijk aanpassen!
-            if (HasStatusChanges(trips, updatedTrips))
+            if (HasStatusChanges(trips, oldTrips))
             {
                 lock (tripChangedLock)
                 {
-                    OnTripsChanged(trips, updatedTrips);
+                    OnTripsChanged(trips, oldTrips);
                 }
             }
 
-            return new TripsChangedEventArgs(trips, updatedTrips);
+            return new TripsChangedEventArgs(trips, oldTrips);
         }
 
         public async Task<RestResponse<Empty>> AcceptTrips(IMDTWebClient client, int[] orderNumbers)

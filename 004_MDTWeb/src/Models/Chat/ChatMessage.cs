@@ -88,14 +88,12 @@ namespace MDTWeb.Models.Chat
         {
             if (other != null)
             {
-                var receivedTime = other.LastUpdated;
-
-                if (receivedTime > LastUpdated)
+                if (other.LastUpdated > LastUpdated)
                 {
                     return -1;
                 }
 
-                if (receivedTime < LastUpdated)
+                if (other.LastUpdated < LastUpdated)
                 {
                     return 1;
                 }

@@ -21,7 +21,7 @@ namespace MDTWeb.Models.Chat
         {
             // Identity is Id alone, matching GetHashCode, so sets and Distinct treat same-Id
             // options as one.
-            if (this != null && obj is DriverCheckListAnswerOption otherDriverCheckListAnswerOption) return Id == otherDriverCheckListAnswerOption.Id;
+            if (obj is DriverCheckListAnswerOption otherDriverCheckListAnswerOption) return Id == otherDriverCheckListAnswerOption.Id;
             return false;
         }
 

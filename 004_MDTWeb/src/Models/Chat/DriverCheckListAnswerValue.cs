@@ -22,7 +22,7 @@ namespace MDTWeb.Models.Chat
         public override bool Equals(object obj)
         {
             // Equality by Id only, consistent with the Id-based hash.
-            if (this != null && obj is DriverCheckListAnswerValue otherDriverCheckListAnswerOption) return Id == otherDriverCheckListAnswerOption.Id;
+            if (obj is DriverCheckListAnswerValue otherDriverCheckListAnswerValue) return Id == otherDriverCheckListAnswerValue.Id;
             return false;
         }
 

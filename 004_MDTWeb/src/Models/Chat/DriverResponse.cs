@@ -10,7 +10,7 @@ namespace MDTWeb.Models.Chat
         public override bool Equals(object obj)
         {
             // Equality compares MessageId, and so does the hash.
-            if (this != null && obj is DriverResponse otherResponse) return MessageId == otherResponse.MessageId;
+            if (obj is DriverResponse otherResponse) return MessageId == otherResponse.MessageId;
             return false;
         }
 

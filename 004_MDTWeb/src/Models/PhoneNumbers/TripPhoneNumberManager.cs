@@ -58,7 +58,7 @@ namespace MDTWeb.Models.PhoneNumbers
             var entries = numbersWithDescriptions.Split(new []{','}, StringSplitOptions.RemoveEmptyEntries);
 
             numbers.AddRange(entries
-                .Select(pairs => pairs.Split(new []{'='}))
+                .Select(pair => pair.Split(new []{'='}))
                 .Select(split => new { split, number = split[0] })
                 .Where(t => t.number.Any(char.IsDigit))
                 .Select(t => new PhoneNumberModel { Number = t.split[0].Replace(" ", ""), Description = t.split.Length > 1 ? t.split[1] : string.Empty, PhoneNumberType = phoneNumberType }));
