@@ -147,7 +147,7 @@ namespace SolneTor.Rest
         protected virtual async Task OnPreparingRequestAsync()
         {
             if (HttpClient.DefaultRequestHeaders.Authorization == null && !string.IsNullOrEmpty(username) && !string.IsNullOrEmpty(password))
-                HttpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes($"{username}:{password}"))); ;
+                HttpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes($"{username}:{password}")));
 
             // Makes the method yield at least once even when no header is added.
             await Task.Yield();
