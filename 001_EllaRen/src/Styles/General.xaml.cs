@@ -27,10 +27,10 @@ namespace EllaRen.Styles {
                 this.__InitComponentRuntime();
                 return;
             }
-            Xamarin.Forms.ResourceDictionary r1, r2, r3;
-            global::Xamarin.Forms.Xaml.Diagnostics.VisualDiagnostics.RegisterSourceInfo(r1 = new global::Xamarin.Forms.ResourceDictionary(), new global::System.Uri("Styles\\General.xaml;assembly=EllaRen", global::System.UriKind.RelativeOrAbsolute), 43, 10);
-            global::Xamarin.Forms.Xaml.Diagnostics.VisualDiagnostics.RegisterSourceInfo(r2 = new global::Xamarin.Forms.ResourceDictionary(), new global::System.Uri("Styles\\General.xaml;assembly=EllaRen", global::System.UriKind.RelativeOrAbsolute), 44, 10);
-            global::Xamarin.Forms.Xaml.Diagnostics.VisualDiagnostics.RegisterSourceInfo(r3 = new global::Xamarin.Forms.ResourceDictionary(), new global::System.Uri("Styles\\General.xaml;assembly=EllaRen", global::System.UriKind.RelativeOrAbsolute), 45, 10);
+            Xamarin.Forms.ResourceDictionary fonts, implicitStyles, explicitStyles;
+            global::Xamarin.Forms.Xaml.Diagnostics.VisualDiagnostics.RegisterSourceInfo(fonts = new global::Xamarin.Forms.ResourceDictionary(), new global::System.Uri("Styles\\General.xaml;assembly=EllaRen", global::System.UriKind.RelativeOrAbsolute), 43, 10);
+            global::Xamarin.Forms.Xaml.Diagnostics.VisualDiagnostics.RegisterSourceInfo(implicitStyles = new global::Xamarin.Forms.ResourceDictionary(), new global::System.Uri("Styles\\General.xaml;assembly=EllaRen", global::System.UriKind.RelativeOrAbsolute), 44, 10);
+            global::Xamarin.Forms.Xaml.Diagnostics.VisualDiagnostics.RegisterSourceInfo(explicitStyles = new global::Xamarin.Forms.ResourceDictionary(), new global::System.Uri("Styles\\General.xaml;assembly=EllaRen", global::System.UriKind.RelativeOrAbsolute), 45, 10);
             var white = new global::Xamarin.Forms.Color(1.0000000000000000, 1.0000000000000000, 1.0000000000000000, 1.0000000000000000);
             var lightGrey = new global::Xamarin.Forms.Color(0.9137254953384399, 0.9137254953384399, 0.9137254953384399, 1.0000000000000000);
             var unselectedGrey = new global::Xamarin.Forms.Color(0.9215686321258545, 0.9215686321258545, 0.9215686321258545, 1.0000000000000000);
@@ -57,107 +57,106 @@ namespace EllaRen.Styles {
             var chatAvatarSize = 20.0000000000000000;
             var timeTextSize = 20.0000000000000000;
             var largeIconSize = 40.0000000000000000;
-            global::EllaRen.Styles.General app;
-            global::Xamarin.Forms.Xaml.Diagnostics.VisualDiagnostics.RegisterSourceInfo(app = this, new global::System.Uri("Styles\\General.xaml;assembly=EllaRen", global::System.UriKind.RelativeOrAbsolute), 2, 2);
-            var __nameScope = new global::Xamarin.Forms.Internals.NameScope();
+            global::EllaRen.Styles.General dictionary;
+            global::Xamarin.Forms.Xaml.Diagnostics.VisualDiagnostics.RegisterSourceInfo(dictionary = this, new global::System.Uri("Styles\\General.xaml;assembly=EllaRen", global::System.UriKind.RelativeOrAbsolute), 2, 2);
             global::System.Uri source;
-            r1.SetAndLoadSource(
+            fonts.SetAndLoadSource(
               source = new global::System.Uri("Fonts.xaml", global::System.UriKind.RelativeOrAbsolute),
               "Styles/Fonts.xaml", typeof(global::EllaRen.Styles.General).GetTypeInfo().Assembly, new global::Xamarin.Forms.Xaml.XmlLineInfo(43, 29)
             );
-            r1.Source = source;
-            app.MergedDictionaries.Add(r1);
-            r2.SetAndLoadSource(
+            fonts.Source = source;
+            dictionary.MergedDictionaries.Add(fonts);
+            implicitStyles.SetAndLoadSource(
               source = new global::System.Uri("ImplicitStyles.xaml", global::System.UriKind.RelativeOrAbsolute),
               "Styles/ImplicitStyles.xaml", typeof(global::EllaRen.Styles.General).GetTypeInfo().Assembly, new global::Xamarin.Forms.Xaml.XmlLineInfo(44, 29)
             );
-            r2.Source = source;
-            app.MergedDictionaries.Add(r2);
-            r3.SetAndLoadSource(
+            implicitStyles.Source = source;
+            dictionary.MergedDictionaries.Add(implicitStyles);
+            explicitStyles.SetAndLoadSource(
               source = new global::System.Uri("ExplicitStyles.xaml", global::System.UriKind.RelativeOrAbsolute),
               "Styles/ExplicitStyles.xaml", typeof(global::EllaRen.Styles.General).GetTypeInfo().Assembly, new global::Xamarin.Forms.Xaml.XmlLineInfo(45, 29)
             );
-            r3.Source = source;
-            app.MergedDictionaries.Add(r3);
-            app.Add(
+            explicitStyles.Source = source;
+            dictionary.MergedDictionaries.Add(explicitStyles);
+            dictionary.Add(
               "White", white
             );
-            app.Add(
+            dictionary.Add(
               "LightGrey", lightGrey
             );
-            app.Add(
+            dictionary.Add(
               "UnselectedGrey", unselectedGrey
             );
-            app.Add(
+            dictionary.Add(
               "Grey", grey
             );
-            app.Add(
+            dictionary.Add(
               "PlaceholderGrey", placeholderGrey
             );
-            app.Add(
+            dictionary.Add(
               "MediumGrey", mediumGrey
             );
-            app.Add(
+            dictionary.Add(
               "MediumGrey2", mediumGrey2
             );
-            app.Add(
+            dictionary.Add(
               "DarkGrey", darkGrey
             );
-            app.Add(
+            dictionary.Add(
               "GreyLineColor", greyLineColor
             );
-            app.Add(
+            dictionary.Add(
               "Black", black
             );
-            app.Add(
+            dictionary.Add(
               "CabmanBlue", cabmanBlue
             );
-            app.Add(
+            dictionary.Add(
               "LightBlue", lightBlue
             );
-            app.Add(
+            dictionary.Add(
               "QuaderioBlue", cabmanBlue
             );
-            app.Add(
+            dictionary.Add(
               "ErrorRed", errorRed
             );
-            app.Add(
+            dictionary.Add(
               "WarningRed", warningRed
             );
-            app.Add(
+            dictionary.Add(
               "HighlightYellow", highlightYellow
             );
-            app.Add(
+            dictionary.Add(
               "TextSizeTitle", titleTextSize
             );
-            app.Add(
+            dictionary.Add(
               "TextSizeBody", bodyTextSize
             );
-            app.Add(
+            dictionary.Add(
               "TextSizeSmall", smallTextSize
             );
-            app.Add(
+            dictionary.Add(
               "TextSizeLarge", largeTextSize
             );
-            app.Add(
+            dictionary.Add(
               "TextSizeTiny", tinyTextSize
             );
-            app.Add(
+            dictionary.Add(
               "TextSizeCardViewLabel", cardViewLabelTextSize
             );
-            app.Add(
+            dictionary.Add(
               "MenuItemIconSize", menuItemIconSize
             );
-            app.Add(
+            dictionary.Add(
               "MenuItemText", menuItemTextSize
             );
-            app.Add(
+            dictionary.Add(
               "ChatAvatarIconSize", chatAvatarSize
             );
-            app.Add(
+            dictionary.Add(
               "TimeLabelSize", timeTextSize
             );
-            app.Add(
+            dictionary.Add(
               "LargeIconSize", largeIconSize
             );
         }

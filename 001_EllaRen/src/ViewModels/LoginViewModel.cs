@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using SolneTor.Models;
 using SolneTor.Rest;
-using SolneTor.Rest.OAuth;
 using Xamarin.Forms;
 using EllaRen.Services.Dialog;
 using EllaRen.Services.Settings;
@@ -175,7 +174,7 @@ namespace EllaRen.ViewModels
 			RestResponse<AccessTokenModel> login = null;
 			try
 			{
-				login = await ((IOAuthClient)App.MDTClient).NewAccessTokenRequest(App.MDTTokenUri, Username, Password);
+				login = await App.MDTClient.NewAccessTokenRequest(App.MDTTokenUri, Username, Password);
 			}
 			catch (Exception e)
 			{

@@ -26,12 +26,10 @@ namespace EllaRen.Services.Dialog
                 return null;
             }
 
-            var result = await GetCurrentPage().DisplayActionSheet(arguments.Title,
+            return await GetCurrentPage().DisplayActionSheet(arguments.Title,
                 arguments.Cancel, 
                 arguments.Destruction, 
                 arguments.Buttons.ToArray());
-
-            return result;
         }
 
         public Task<bool> DisplayAlertAsync(CustomAlertArguments arguments) 

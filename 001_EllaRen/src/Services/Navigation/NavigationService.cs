@@ -230,8 +230,7 @@ namespace EllaRen.Services.Navigation
             
             Action action = () =>
             {
-                var casted = ((Application.Current.MainPage as CustomNavigationView)?.CurrentPage as MasterDetailPage);
-                MasterDetailPage master = casted;
+                MasterDetailPage master = (Application.Current.MainPage as CustomNavigationView)?.CurrentPage as MasterDetailPage;
 
                 if (master == null)
                 {

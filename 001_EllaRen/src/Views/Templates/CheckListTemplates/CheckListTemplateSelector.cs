@@ -9,7 +9,7 @@ namespace EllaRen.Views.Templates.CheckListTemplates
     public class CheckListTemplateSelector : DataTemplateSelector
     {
         private readonly DataTemplate finalStepTemplate;
-        private readonly DataTemplate multipleOptionsTemplate;
+        private readonly DataTemplate multipleChoiceTemplate;
         private readonly DataTemplate openAnswerTemplate;
         private readonly DataTemplate numericAnswerTemplate;
 
@@ -21,7 +21,7 @@ namespace EllaRen.Views.Templates.CheckListTemplates
         {
             finalStepTemplate = new DataTemplate(typeof(FinalStepTemplate));
             numericAnswerTemplate = new DataTemplate(typeof(NumericAnswerTemplate));
-            multipleOptionsTemplate = new DataTemplate(typeof(MultipleChoiceTemplate));
+            multipleChoiceTemplate = new DataTemplate(typeof(MultipleChoiceTemplate));
             openAnswerTemplate = new DataTemplate(typeof(OpenAnswerTemplate));
         }
 
@@ -39,7 +39,7 @@ namespace EllaRen.Views.Templates.CheckListTemplates
                 // Single and multiple choice questions share one template.
                 case MessageItemType.SingleChoice:
                 case MessageItemType.MultipleChoice:
-                    return multipleOptionsTemplate;
+                    return multipleChoiceTemplate;
                 case MessageItemType.NumericInput:
                     return numericAnswerTemplate;
                 case MessageItemType.FreeInput:

@@ -5,16 +5,16 @@ namespace EllaRen.Views.Templates.Settings
 {
     public class SettingsMenuItemTemplateSelector : DataTemplateSelector
     {
-        private readonly DataTemplate basicItemTemple;
-        private readonly DataTemplate navigableItemTemple;
+        private readonly DataTemplate basicItemTemplate;
+        private readonly DataTemplate navigableItemTemplate;
 
         /// <summary>
         /// Templates are built once and reused, so every item gets one of the same two instances.
         /// </summary>
         public SettingsMenuItemTemplateSelector()
         {
-            this.basicItemTemple = new DataTemplate(typeof(BasicSettingsItemTemplate));
-            this.navigableItemTemple = new DataTemplate(typeof(NavigableSettingItemTemplate));
+            this.basicItemTemplate = new DataTemplate(typeof(BasicSettingsItemTemplate));
+            this.navigableItemTemplate = new DataTemplate(typeof(NavigableSettingItemTemplate));
         }
         protected override DataTemplate OnSelectTemplate(object obj, BindableObject container)
         {
@@ -25,9 +25,9 @@ namespace EllaRen.Views.Templates.Settings
             // Action entries get the arrow layout; any other MenuItem gets the basic one.
             if (obj is ActionMenuItem)
             {
-                return this.navigableItemTemple;
+                return this.navigableItemTemplate;
             }
-            return this.basicItemTemple;
+            return this.basicItemTemplate;
         }
     }
 }
