@@ -120,7 +120,7 @@ namespace EllaRen
 					userAccount = value;
 					if (Current != null && !loggedOff)
 					{
-						MessagingCenter.Send(Current, "UserAccountChanged", userAccount);
+						MessagingCenter.Send(Current, ViewModels.Base.MessageKeys.UserAccountChanged, userAccount);
 					}
 				}
 			}

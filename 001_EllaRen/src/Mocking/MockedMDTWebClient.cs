@@ -217,9 +217,7 @@ namespace EllaRen.Mocking
                 ValidationErrors.Add("password_incorrect");
             }
 
-            // The length check uses 8 while the error text reports MinPasswordLength; the two must
-            // be changed together.
-            if (requestedPasswordChange.NewPassword.Length < 8)
+            if (requestedPasswordChange.NewPassword.Length < MinPasswordLength)
             {
                 ValidationErrors.Add($"password_required_length,{MinPasswordLength}");
             }
@@ -366,7 +364,7 @@ namespace EllaRen.Mocking
             {
                 Id = newId,
                 Message = model.Message,
-                MessageType = 1,
+                MessageType = (int)ChatMessageType.SentChatMessage,
                 LastUpdated = DateTime.UtcNow,
                 LastSendTime = DateTime.UtcNow
             };

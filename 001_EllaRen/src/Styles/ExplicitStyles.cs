@@ -133,7 +133,7 @@ namespace EllaRen.Styles {
             avatarIconLabel.Setters.Add(new Setter { Property = Label.FontSizeProperty, Value = new DynamicResource("ChatAvatarIconSize") });
             avatarIconLabel.Setters.Add(new Setter { Property = Label.FontFamilyProperty, Value = new DynamicResource("Fontello") });
             avatarIconLabel.Setters.Add(new Setter { Property = View.HorizontalOptionsProperty, Value = LayoutOptions.Center });
-            avatarIconLabel.Setters.Add(new Setter { Property = Label.TextProperty, Value = "\uE80D" });
+            avatarIconLabel.Setters.Add(new Setter { Property = Label.TextProperty, Value = Common.IconFont.IconPerson });
             avatarIconLabel.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.Center });
             this.Add("AvatarIconLabel", avatarIconLabel);
 

@@ -60,7 +60,7 @@ namespace EllaRen.ViewModels
             // keeps this in step with account changes.
             SendChatEnabled = App.UserAccount?.ShiftId != null;
 
-            MessagingCenter.Subscribe<Xamarin.Forms.Application, MDTWeb.Models.UserAccount>(this, "UserAccountChanged", (app, userAccount) =>
+            MessagingCenter.Subscribe<Xamarin.Forms.Application, MDTWeb.Models.UserAccount>(this, Base.MessageKeys.UserAccountChanged, (app, userAccount) =>
             {
                 SendChatEnabled = userAccount?.ShiftId != null;
             });
@@ -106,7 +106,7 @@ namespace EllaRen.ViewModels
         {
             EventLogger?.LogEvent(nameof(SyncChatMessagesAsync));
 
-            MessagingCenter.Send(this, "UpdateChatMessagesLastReceived", DateTime.UtcNow);
+            MessagingCenter.Send(this, Base.MessageKeys.UpdateChatMessagesLastReceived, DateTime.UtcNow);
 
             var chatMessages = await App.JalmetecRemoteStorage.GetChatAsync();
             // Ordering by id before the merge gives InsertMessages a stable oldest-first sequence.
@@ -367,7 +367,7 @@ namespace EllaRen.ViewModels
 
             // Storage changes only trigger a resync while the view is shown; the subscription is
             // removed on disappearing.
-            MessagingCenter.Subscribe<SQLite.JalmetecRemoteStorage>(this, "ChatMessagesChanged", async (db) =>
+            MessagingCenter.Subscribe<SQLite.JalmetecRemoteStorage>(this, Base.MessageKeys.ChatMessagesChanged, async (db) =>
             {
                 await SyncChatMessagesAsync();
             });
@@ -378,7 +378,7 @@ namespace EllaRen.ViewModels
             readConfirmationQueueSendTimer.Elapsed += ReadConfirmationQueueSendTimer_Elapsed;
 
             // Chat notifications are cleared because the driver is now looking at the chat.
-            notificationService?.ClearNotifications("chat");
+            notificationService?.ClearNotifications(Notifications.NotificationDataKeys.ChatAction);
 
             // Sync is started but not awaited so appearing is not held up.
             _ = SyncChatMessagesAsync();
@@ -389,7 +389,7 @@ namespace EllaRen.ViewModels
         public override void OnViewDisappearing()
         {
             keyboardService.SetKeyboardMode(KeyboardMode.AdjustPan);
-            MessagingCenter.Unsubscribe<SQLite.JalmetecRemoteStorage>(this, "ChatMessagesChanged");
+            MessagingCenter.Unsubscribe<SQLite.JalmetecRemoteStorage>(this, Base.MessageKeys.ChatMessagesChanged);
 
             if (readConfirmationQueueSendTimer != null)
             {

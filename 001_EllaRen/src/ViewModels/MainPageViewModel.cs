@@ -78,7 +78,7 @@ namespace EllaRen.ViewModels
 
 			// Only subscribed while visible; the matching unsubscribe is in OnViewDisappearing so
 			// that handlers do not pile up.
-			MessagingCenter.Subscribe<JalmetecRemoteStorage, int>(this, "NewUnreadChatMessages", (db, count) =>
+			MessagingCenter.Subscribe<JalmetecRemoteStorage, int>(this, MessageKeys.NewUnreadChatMessages, (db, count) =>
 			{
 				HamburgerMenuIcon = count > 0 ? BadgeMenuIcon : DefaultMenuIcon;
 			});
@@ -88,7 +88,7 @@ namespace EllaRen.ViewModels
 		{
 			base.OnViewDisappearing();
 
-			MessagingCenter.Unsubscribe<JalmetecRemoteStorage, int>(this, "NewUnreadChatMessages");
+			MessagingCenter.Unsubscribe<JalmetecRemoteStorage, int>(this, MessageKeys.NewUnreadChatMessages);
 		}
 	}
 }

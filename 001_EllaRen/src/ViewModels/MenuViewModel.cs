@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;
+using EllaRen.Common;
 using EllaRen.Models;
 using EllaRen.Resources;
 using EllaRen.SQLite;
@@ -19,7 +20,7 @@ namespace EllaRen.ViewModels
 	public class MenuViewModel : BaseViewModel
 	{
 		/// <summary>
-		/// Member names are used as item tags and are parsed back by MenuItemTappedAsync, so
+		/// Member names are used as item tags and are parsed back by MenuItemTapped, so
 		/// renaming one also changes the tag that must match.
 		/// </summary>
 		public enum MenuPageAction
@@ -34,28 +35,28 @@ namespace EllaRen.ViewModels
 		private static readonly IconMenuPageItem TripsMenuItem = new IconMenuPageItem()
 		{
 			Title = AppResources.Trips,
-			IconSource = "\uE805",
+			IconSource = IconFont.IconCarArrowRight,
 			Tag = MenuPageAction.Trips.ToString(),
 			AutomationId = MenuPageAction.Trips.ToString(),
 		};
 		public static readonly IconMenuPageItem ChatMessagesItem = new IconMenuPageItem()
 		{
 			Title = AppResources.Messages,
-			IconSource = "\uE80A",
+			IconSource = IconFont.IconChat,
 			Tag = MenuPageAction.Chat.ToString(),
 			AutomationId = MenuPageAction.Chat.ToString(),
 		};
 		public static readonly IconMenuPageItem SettingsItem = new IconMenuPageItem()
 		{
 			Title = AppResources.Settings,
-			IconSource = "\uE807",
+			IconSource = IconFont.IconSettings,
 			Tag = MenuPageAction.Settings.ToString(),
 			AutomationId = MenuPageAction.Settings.ToString(),
 		};
 		public static readonly IconMenuPageItem LogOffItem = new IconMenuPageItem()
 		{
 			Title = AppResources.ButtonLogOffText,
-			IconSource = "\uE908",
+			IconSource = IconFont.IconLogout,
 			Tag = MenuPageAction.LogOff.ToString(),
 			AutomationId = MenuPageAction.LogOff.ToString(),
 		};
@@ -121,7 +122,7 @@ namespace EllaRen.ViewModels
 		/// <summary>
 		/// A new command is created on every read of this property.
 		/// </summary>
-		public ICommand MenuItemTappedCommand => new Command<IconMenuPageItem>(MenuItemTappedAsync);
+		public ICommand MenuItemTappedCommand => new Command<IconMenuPageItem>(MenuItemTapped);
 
 		/// <summary>
 		/// async void: exceptions thrown after the first await are not returned to the caller.
@@ -159,7 +160,7 @@ namespace EllaRen.ViewModels
 			}
 		}
 
-		void MenuItemTappedAsync(IconMenuPageItem item)
+		void MenuItemTapped(IconMenuPageItem item)
 		{
 			// Throws if the tag does not match a MenuPageAction name.
 			var action = Enum.Parse(typeof(MenuPageAction), item.Tag);
@@ -179,7 +180,7 @@ namespace EllaRen.ViewModels
 					LogOff();
 					break;
 				// Reached only by an enum value that has no case above.
-				default: throw new ArgumentOutOfRangeException("MenuItemTappedAsync not implemented for this IconMenuPageItem");
+				default: throw new ArgumentOutOfRangeException("MenuItemTapped not implemented for this IconMenuPageItem");
 			}
 		}
 
@@ -211,12 +212,12 @@ namespace EllaRen.ViewModels
 		{
 			// Both subscriptions exist only while the view is visible and are removed in
 			// OnViewDisappearing.
-			MessagingCenter.Subscribe<JalmetecRemoteStorage, int>(this, "NewUnreadChatMessages", (db, count) =>
+			MessagingCenter.Subscribe<JalmetecRemoteStorage, int>(this, MessageKeys.NewUnreadChatMessages, (db, count) =>
 			{
 				UnreadChatMessages = count;
 			});
 
-			MessagingCenter.Subscribe<Application, UserAccount>(this, "UserAccountChanged", (app, userAccount) =>
+			MessagingCenter.Subscribe<Application, UserAccount>(this, MessageKeys.UserAccountChanged, (app, userAccount) =>
 			{
 				LoadUserAccount();
 			});
@@ -227,8 +228,8 @@ namespace EllaRen.ViewModels
 
 		public override void OnViewDisappearing()
 		{
-			MessagingCenter.Unsubscribe<JalmetecRemoteStorage, int>(this, "NewUnreadChatMessages");
-			MessagingCenter.Unsubscribe<Application, UserAccount>(this, "UserAccountChanged");
+			MessagingCenter.Unsubscribe<JalmetecRemoteStorage, int>(this, MessageKeys.NewUnreadChatMessages);
+			MessagingCenter.Unsubscribe<Application, UserAccount>(this, MessageKeys.UserAccountChanged);
 			base.OnViewDisappearing();
 		}
 	}

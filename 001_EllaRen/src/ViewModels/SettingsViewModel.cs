@@ -58,7 +58,7 @@ namespace EllaRen.ViewModels
 		public void OpenNavigationPicker()
 		{
 			// The view listens for this message and opens the picker.
-			MessagingCenter.Send(this, "OpenNavigationPicker");
+			MessagingCenter.Send(this, MessageKeys.OpenNavigationPickerAction);
 		}
 
 		public void SelectNavigationSoftware(string navigationSoftwareString)

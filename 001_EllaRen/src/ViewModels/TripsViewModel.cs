@@ -79,7 +79,7 @@ namespace EllaRen.ViewModels
                 BusyRefusingTrips = false;
             });
 
-            TripDetailsCommand = new Command<TripModel>(TripDetailsAsync);
+            TripDetailsCommand = new Command<TripModel>(TripDetails);
 
             notificationService = PlatformDependencyContainer.GetNotificationService();
         }
@@ -272,10 +272,9 @@ namespace EllaRen.ViewModels
         }
 
         /// <summary>
-        /// Runs synchronously despite the name. Null items and items with a status that TripStatus
-        /// does not name are ignored.
+        /// Null items and items with a status that TripStatus does not name are ignored.
         /// </summary>
-        public void TripDetailsAsync(TripModel item)
+        public void TripDetails(TripModel item)
         {
             if (item == null || !Enum.IsDefined(typeof(TripStatus), item.TripStatus))
             {
@@ -457,7 +456,7 @@ namespace EllaRen.ViewModels
             var timerRun = ++timerRuns;
             deviceService?.StartTimer(TimeSpan.FromSeconds(1), () => timerRun == timerRuns && TimerTick());
 
-            notificationService?.ClearNotifications("fetch", TripHandler.PendingUri);
+            notificationService?.ClearNotifications(Notifications.NotificationDataKeys.FetchAction, TripHandler.PendingUri);
 
             base.OnViewAppearing();
         }

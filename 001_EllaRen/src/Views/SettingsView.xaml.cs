@@ -1,4 +1,5 @@
 using EllaRen.ViewModels;
+using EllaRen.ViewModels.Base;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -15,7 +16,7 @@ namespace EllaRen.Views
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            MessagingCenter.Subscribe<SettingsViewModel>(this, "OpenNavigationPicker", viewModel =>
+            MessagingCenter.Subscribe<SettingsViewModel>(this, MessageKeys.OpenNavigationPickerAction, viewModel =>
             {
                 // Focusing opens the picker; it is InputTransparent, so taps never reach it
                 // directly.
@@ -27,7 +28,7 @@ namespace EllaRen.Views
         {
             base.OnDisappearing();
             // Pairs with OnAppearing so handlers don't pile up across appearances.
-            MessagingCenter.Unsubscribe<SettingsViewModel>(this, "OpenNavigationPicker");
+            MessagingCenter.Unsubscribe<SettingsViewModel>(this, MessageKeys.OpenNavigationPickerAction);
         }
     }
 }

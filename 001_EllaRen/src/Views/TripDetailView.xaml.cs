@@ -83,20 +83,20 @@ namespace EllaRen.Views
         {
             var callNumbers = viewModel.TripModel.PhoneNumbers.Select(it => it.ToString()).ToArray();
 
-            string temp;
+            string phoneNumber;
             // With exactly one number no sheet is shown; with zero numbers the sheet opens with
             // only Cancel, so nothing is dialled.
             if (callNumbers.Length == 1)
             {
-                temp = callNumbers[0];
+                phoneNumber = callNumbers[0];
             }
             else
             {
                 // The pressed button's text is returned, so Cancel is recognised by comparing
                 // against the same cancelText passed in; a null or empty result (sheet dismissed)
                 // is treated the same way.
-                temp = await DisplayActionSheet(AppResources.PickPhoneNumber, cancelText, null, callNumbers);
-                if (string.IsNullOrEmpty(temp) || temp == cancelText)
+                phoneNumber = await DisplayActionSheet(AppResources.PickPhoneNumber, cancelText, null, callNumbers);
+                if (string.IsNullOrEmpty(phoneNumber) || phoneNumber == cancelText)
                 {
                     return;
                 }
@@ -104,7 +104,7 @@ namespace EllaRen.Views
 
             // The picked display string is parsed back into a PhoneNumberModel so only its Number
             // part is passed to the dialer.
-            Call(new MDTWeb.Models.PhoneNumbers.PhoneNumberModel(temp).Number);
+            Call(new MDTWeb.Models.PhoneNumbers.PhoneNumberModel(phoneNumber).Number);
 
             var logDictionary = new Dictionary<string, object>
             {
@@ -195,8 +195,8 @@ namespace EllaRen.Views
         {
             // Subscriptions live only while the page is visible, so messages sent while it is
             // hidden are not handled here.
-            MessagingCenter.Subscribe<TripDetailViewModel>(this, "ReportNoShowPickerDialog", OnReportNoShowAsync);
-            MessagingCenter.Subscribe<TripDetailViewModel>(this, "PhoneNumberPickerDialog", CallCustomerAsync);
+            MessagingCenter.Subscribe<TripDetailViewModel>(this, TripDetailViewModel.NoShowReasonPickerDialog, OnReportNoShowAsync);
+            MessagingCenter.Subscribe<TripDetailViewModel>(this, TripDetailViewModel.PhoneNumberPickerDialog, CallCustomerAsync);
 
             base.OnAppearing();
         }
@@ -205,8 +205,8 @@ namespace EllaRen.Views
         {
             // Unsubscribing by the same sender type and message names keeps repeated appearances
             // from stacking duplicate handlers.
-            MessagingCenter.Unsubscribe<TripDetailViewModel>(this, "ReportNoShowPickerDialog");
-            MessagingCenter.Unsubscribe<TripDetailViewModel>(this, "PhoneNumberPickerDialog");
+            MessagingCenter.Unsubscribe<TripDetailViewModel>(this, TripDetailViewModel.NoShowReasonPickerDialog);
+            MessagingCenter.Unsubscribe<TripDetailViewModel>(this, TripDetailViewModel.PhoneNumberPickerDialog);
 
             base.OnDisappearing();
         }
