@@ -178,8 +178,8 @@ namespace EllaRen.ViewModels
             try
             {
                 // IsRefreshing has a private setter and raises no change notification itself, so
-                // ShowNoTripsAvailable is notified by hand once it is false again, and after the
-                // list changes.
+                // ShowNoTripsAvailable is notified by hand once it is false again; list changes
+                // notify it through TripModels_OnCollectionChanged.
                 IsRefreshing = true;
 
                 response = await tripHandler.GetActiveTrips(App.MDTClient);
@@ -225,8 +225,6 @@ namespace EllaRen.ViewModels
                     }
                 });
             }
-
-            NotifyPropertyChanged(nameof(ShowNoTripsAvailable));
 
             EventLogger?.LogEvent("RefreshActiveTrips", "ErrorMessage", response.ErrorMessage);
         }
